@@ -43,12 +43,14 @@ namespace ValneTix.Cyrano
             // we are going to listen for the bout reports from Cyrano as well as receiving commands from the tablets. we'll do both on the same UDP socket
             m_udp = new UdpClient(port);
 
-            // we must do this IOControl call so that ICMP "port not available" doesn't break our comms.
+            // On Windows we must do this IOControl call so that ICMP "port not available" doesn't break our comms.
             // if we don't do this (and we get UDP packets with no one listening on PC), the Windows receive call will throw an exception
             // for that reason, we need to disable that ICMP packet behavior and instead just do polling from the receive thread so that we can readily catch those events.
             // see https://stackoverflow.com/questions/2576424/the-ioctl-command-sio-udp-connreset-what-is-it-exactly-used-for for info about what this little dance is all about
-            m_udp.Client.IOControl((IOControlCode)(-1744830452), // SIO_UDP_CONNRESET...have to do this because WPF doesn't know what this Winsock constant is
-                    new byte[] { 0, 0, 0, 0 }, null);
+            // Other systems have no such control code (the call throws there), so it is made on Windows only.
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                m_udp.Client.IOControl((IOControlCode)(-1744830452), // SIO_UDP_CONNRESET...have to do this because WPF doesn't know what this Winsock constant is
+                        new byte[] { 0, 0, 0, 0 }, null);
 
             // The listener starts before Create returns, so handler callbacks can come in on this
             // background thread at any time after that.
