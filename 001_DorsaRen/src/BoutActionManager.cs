@@ -64,8 +64,8 @@ namespace DorsaRen
 				}
 
 				// Check bout start
-				if ((infoMsg.State == CyranoMachineState.Start || infoMsg.State == CyranoMachineState.Ready) &&
-					!(m_lastInfo.State == CyranoMachineState.Start || m_lastInfo.State == CyranoMachineState.Ready))
+				if ((infoMsg.State == CyranoMachineState.Fencing || infoMsg.State == CyranoMachineState.Halted) &&
+					!(m_lastInfo.State == CyranoMachineState.Fencing || m_lastInfo.State == CyranoMachineState.Halted))
 				{
 					actions.Add("BoutStarted");
 				}
@@ -97,7 +97,7 @@ namespace DorsaRen
 						actions.Add("PrioritySet");
 
 					// Check for bout end
-					if (infoMsg.State == CyranoMachineState.End && m_lastInfo.State != CyranoMachineState.End)
+					if (infoMsg.State == CyranoMachineState.EndingBout && m_lastInfo.State != CyranoMachineState.EndingBout)
 						actions.Add("EndingBout");
 				}
 			}

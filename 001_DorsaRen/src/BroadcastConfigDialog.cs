@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using ValneTix.Cyrano;
 using ValneTix.Common;
 using log4net;
-using ValneTix;
 
 
 namespace DorsaRen

@@ -3,7 +3,6 @@ using System.Linq;
 using log4net;
 
 using ValneTix.Cyrano;
-using ValneTix.Api;
 using ValneTix.Api.v1;
 using Fencer = ValneTix.Api.v1.Fencer;
 
@@ -551,7 +550,7 @@ namespace DorsaRen
             // Always constant per EGA rule
             dispMsg.Stopwatch = new CyranoTime(3, 0);
             // Always constant per current scoring rule
-            dispMsg.Priority = CyranoPriority.ESacre;
+            dispMsg.Priority = CyranoPriority.None;
             dispMsg.RefereeID = bout.Referee1 != null ? bout.Referee1.ID : 0;
             dispMsg.RefereeName = bout.Referee1 != null ? bout.Referee1.Name : null;
             dispMsg.RefereeCountry = bout.Referee1 != null ? bout.Referee1.CountryAbbr : null;
@@ -582,7 +581,7 @@ namespace DorsaRen
                 dispMsg.LeftFencer.Name = Utils.TranslateChars(bout.BottomCompetitor.Name);
                 dispMsg.LeftFencer.Country = bout.BottomCompetitor.CountryAbbr;
                 dispMsg.LeftFencer.Score = 0;
-                dispMsg.LeftFencer.ScoreState = CyranoScoreState.NORMAL;
+                dispMsg.LeftFencer.ScoreState = CyranoScoreState.Undefined;
                 dispMsg.LeftFencer.NumYellowCards = 0;
                 dispMsg.LeftFencer.NumRedCards = 0;
                 dispMsg.LeftFencer.NumMedicals = 0;
@@ -593,7 +592,7 @@ namespace DorsaRen
                 dispMsg.RightFencer.Name = Utils.TranslateChars(bout.TopCompetitor.Name);
                 dispMsg.RightFencer.Country = bout.TopCompetitor.CountryAbbr;
                 dispMsg.RightFencer.Score = 0;
-                dispMsg.RightFencer.ScoreState = CyranoScoreState.NORMAL;
+                dispMsg.RightFencer.ScoreState = CyranoScoreState.Undefined;
                 dispMsg.RightFencer.NumYellowCards = 0;
                 dispMsg.RightFencer.NumRedCards = 0;
                 dispMsg.RightFencer.NumMedicals = 0;

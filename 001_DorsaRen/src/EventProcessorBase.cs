@@ -157,7 +157,7 @@ namespace DorsaRen
 			TeamEncounter encounter = ServiceClient.GetReserveFencer(m_device.CurBout.TeamMatchID, origFencer.ID, infoMsg.EncounterNum);
 
 			// Create the fake info message we're going to send back to Cyrano
-			CyranoMessage response = new CyranoMessage(infoMsg.Version, CyranoCommand.BoutBegin, infoMsg.StripNum, infoMsg.Weapon, infoMsg.EventID);
+			CyranoMessage response = new CyranoMessage(infoMsg.Version, CyranoCommand.Display, infoMsg.StripNum, infoMsg.Weapon, infoMsg.EventID);
 			response.RoundNum = infoMsg.RoundNum;
 			response.PoolTableNum = infoMsg.PoolTableNum;
 			response.SequenceNum = infoMsg.SequenceNum;

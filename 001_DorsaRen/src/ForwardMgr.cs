@@ -4,7 +4,6 @@ using System.Linq;
 using System.Net;
 using System.Text;
 using System.Xml;
-using ValneTix;
 using ValneTix.Cyrano;
 using ValneTix.Common;
 using log4net;

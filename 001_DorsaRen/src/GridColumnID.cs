@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using ValneTix.Resources;
 
 namespace DorsaRen {
     /// <summary>

@@ -518,7 +518,7 @@ namespace DorsaRen
             foreach (DataGridViewRow row in gridDevices.Rows)
             {
                 ScoringDevice dev = (ScoringDevice)row.Tag;
-                if (dev.DeviceType == DeviceType.BoutMachine)
+                if (dev.DeviceType != DeviceType.InspirationPoint)
                 {
                     boutMachines.Add(dev);
                 }

@@ -57,7 +57,7 @@ namespace DorsaRen {
 
         public static void AddOrUpdateDevice(ScoringDevice dev) {
             // Only devices that don't talk Cyrano directly are fed from a mask file.
-            if (dev.DeviceType != DeviceType.NotUsingCyrano) {
+            if (dev.DeviceType != DeviceType.InspirationPoint) {
                 return;
             }
             string maskFile = Path.Combine(dev.MaskPath, "aparat.ini");
@@ -147,7 +147,7 @@ namespace DorsaRen {
                                 int loserScore;
                                 // Anything other than Winner on the left, including a tie marked
                                 // on the right, makes the right fencer the winner.
-                                if (cyMsg.LeftFencer.ScoreState == CyranoScoreState.Winner) {
+                                if (cyMsg.LeftFencer.ScoreState == CyranoScoreState.Victory) {
                                     winnerID = cyMsg.LeftFencer.ID;
                                     winnerScore = (int)cyMsg.LeftFencer.Score;
                                     loserID = cyMsg.RightFencer.ID;
@@ -203,12 +203,12 @@ namespace DorsaRen {
             if (string.IsNullOrWhiteSpace(fightStatus)) {
                 return null;
             }
-            var cyMsg = new CyranoMessage(dev.CyranoVersion, CyranoCommand.DisplayReceive, dev.StripNumber, dev.EventWeapon, dev.EventID);
+            var cyMsg = new CyranoMessage(dev.CyranoVersion, CyranoCommand.Info, dev.StripNumber, dev.EventWeapon, dev.EventID);
             // Convert from mask status
             switch (fightStatus.ToLower()) {
-                case "ready": cyMsg.State = CyranoMachineState.Ready; break;
-                case "fight": cyMsg.State = CyranoMachineState.Lockout; break;
-                case "valid": cyMsg.State = CyranoMachineState.AbsPriorityStopped; break;
+                case "ready": cyMsg.State = CyranoMachineState.Halted; break;
+                case "fight": cyMsg.State = CyranoMachineState.Fencing; break;
+                case "valid": cyMsg.State = CyranoMachineState.EndingBout; break;
                 default: break;
             }
             ParseTime(ini.GetValue("Stan", "Time"), out var minutes, out var seconds);
@@ -226,10 +226,10 @@ namespace DorsaRen {
             // 1 maps to green priority and 2 to red. Any other value, or a missing or unparsable
             // one, means none.
             if (priority == 1) {
-                cyMsg.Priority = CyranoPriority.Green;
+                cyMsg.Priority = CyranoPriority.Right;
             }
             else if (priority == 2) {
-                cyMsg.Priority = CyranoPriority.Red;
+                cyMsg.Priority = CyranoPriority.Left;
             }
             else {
                 cyMsg.Priority = CyranoPriority.None;
@@ -260,21 +260,21 @@ namespace DorsaRen {
             // is marked winner.
             if (fightStatus.ToLower() == "valid") {
                 if (cyMsg.LeftFencer.Score < cyMsg.RightFencer.Score) {
-                    cyMsg.LeftFencer.ScoreState = CyranoScoreState.Loser;
-                    cyMsg.RightFencer.ScoreState = CyranoScoreState.Winner;
+                    cyMsg.LeftFencer.ScoreState = CyranoScoreState.Defeat;
+                    cyMsg.RightFencer.ScoreState = CyranoScoreState.Victory;
                 }
                 else if (cyMsg.LeftFencer.Score > cyMsg.RightFencer.Score) {
-                    cyMsg.LeftFencer.ScoreState = CyranoScoreState.Winner;
-                    cyMsg.RightFencer.ScoreState = CyranoScoreState.Loser;
+                    cyMsg.LeftFencer.ScoreState = CyranoScoreState.Victory;
+                    cyMsg.RightFencer.ScoreState = CyranoScoreState.Defeat;
                 }
                 else { // Tie, just assume this is the valid scoring, as responsibility for correct updating has passed to Cyrano
-                    cyMsg.LeftFencer.ScoreState = CyranoScoreState.Winner;
-                    cyMsg.RightFencer.ScoreState = CyranoScoreState.Loser;
+                    cyMsg.LeftFencer.ScoreState = CyranoScoreState.Victory;
+                    cyMsg.RightFencer.ScoreState = CyranoScoreState.Defeat;
                 }
             }
             else {
-                cyMsg.LeftFencer.ScoreState = CyranoScoreState.None;
-                cyMsg.RightFencer.ScoreState = CyranoScoreState.None;
+                cyMsg.LeftFencer.ScoreState = CyranoScoreState.Undefined;
+                cyMsg.RightFencer.ScoreState = CyranoScoreState.Undefined;
             }
             return cyMsg;
         }

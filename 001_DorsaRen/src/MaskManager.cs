@@ -6,7 +6,6 @@ using System.Threading;
 
 using log4net;
 
-using ValneTix;
 using ValneTix.Cyrano;
 using System.Windows.Forms;
 
@@ -16,9 +15,9 @@ namespace DorsaRen
     {
         
 
-        public bool UseMask { get { return false; } set { } }
+        public bool UseMask { get; set; }
 
-        public string MaskPath { get { return ""; } set { } }
+        public string MaskPath { get; set; } = "";
         public bool MaskFileExists { get { return File.Exists(Path.Combine(MaskPath, "aparat.ini")); } }
 
         #region Poule Operations

@@ -80,16 +80,16 @@ namespace DorsaRen
                 {
                     switch( inMsg.State )
                     {
-                        case CyranoMachineState.Break:
+                        case CyranoMachineState.OnBreak:
                             lblState.Text = DorsaRen.Properties.Strings.MiniStripViewForm_On_Break;
                             break;
-                        case CyranoMachineState.Halt:
+                        case CyranoMachineState.Halted:
                             lblState.Text = DorsaRen.Properties.Strings.MiniStripViewForm_Halted;
                             break;
-                        case CyranoMachineState.Ending:
+                        case CyranoMachineState.EndingBout:
                             lblState.Text = DorsaRen.Properties.Strings.MiniStripViewForm_Ending;
                             break;
-                        case CyranoMachineState.WaitForBout:
+                        case CyranoMachineState.WaitingForNewBout:
                             lblState.Text = DorsaRen.Properties.Strings.MiniStripViewForm_Waiting_for_Bout;
                             break;
                         case CyranoMachineState.MedicalBreak:

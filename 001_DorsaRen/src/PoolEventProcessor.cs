@@ -206,10 +206,10 @@ namespace DorsaRen
 			}
 			
 			// Reject if WDXs
-			if (endMsg.LeftFencer.ScoreState == CyranoScoreState.DoubleDefeat ||
-			    endMsg.LeftFencer.ScoreState == CyranoScoreState.ForfaitDefeat ||
-			    endMsg.RightFencer.ScoreState == CyranoScoreState.DoubleDefeat ||
-			    endMsg.RightFencer.ScoreState == CyranoScoreState.ForfaitDefeat
+			if (endMsg.LeftFencer.ScoreState == CyranoScoreState.Exclusion ||
+			    endMsg.LeftFencer.ScoreState == CyranoScoreState.Withdrawal ||
+			    endMsg.RightFencer.ScoreState == CyranoScoreState.Exclusion ||
+			    endMsg.RightFencer.ScoreState == CyranoScoreState.Withdrawal
 			)
 			{
 				m_device.ErrorMessage = Strings.Error_WDXNotSupported;
@@ -371,14 +371,14 @@ namespace DorsaRen
 			if (bDFencer1 || bDFencer2)
 				strScore = strScore.Remove(0,1);
 			dispMsg.LeftFencer.Score = strScore.Length == 0 ? 0 : int.Parse(strScore);
-			dispMsg.LeftFencer.ScoreState = bDFencer1 ? CyranoScoreState.Victory : bDFencer2 ? CyranoScoreState.Defeat : CyranoScoreState.Actual;
+			dispMsg.LeftFencer.ScoreState = bDFencer1 ? CyranoScoreState.Victory : bDFencer2 ? CyranoScoreState.Defeat : CyranoScoreState.Undefined;
 			bool bDFencer3 = newBout.RightScore.StartsWith("V", StringComparison.Ordinal);
 			bool bDFencer4 = newBout.RightScore.StartsWith("D", StringComparison.Ordinal);
 			strScore = newBout.RightScore;
 			if (bDFencer3 || bDFencer4)
 				strScore = strScore.Remove(0,1);
 			dispMsg.RightFencer.Score = strScore.Length == 0 ? 0 : int.Parse(strScore);
-			dispMsg.RightFencer.ScoreState = bDFencer3 ? CyranoScoreState.Victory : bDFencer4 ? CyranoScoreState.Defeat : CyranoScoreState.Actual;
+			dispMsg.RightFencer.ScoreState = bDFencer3 ? CyranoScoreState.Victory : bDFencer4 ? CyranoScoreState.Defeat : CyranoScoreState.Undefined;
 			// When the scores are tied and a prefix is present, priority is set from the left
 			// marker: Right when the left score had "V", otherwise Left.
 			if ((bDFencer1 || bDFencer2 || bDFencer3 || bDFencer4) && dispMsg.LeftFencer.Score == dispMsg.RightFencer.Score)

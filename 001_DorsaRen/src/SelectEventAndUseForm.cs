@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
-using ValneTix;
 using ValneTix.Api.v1;
 using DorsaRen.Properties;
 

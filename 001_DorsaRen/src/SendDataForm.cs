@@ -20,7 +20,7 @@ namespace DorsaRen {
             InitializeComponent();
             FontFixer.FixFonts(this);
             foreach(ScoringDevice sd in devices) {
-                if(sd.DeviceType == ScoringDeviceType.FTSD_MasterBox) {
+                if(sd.DeviceType != DeviceType.InspirationPoint) {
                     // Only Cyrano scoring devices.
                     ListViewItem lvi = new ListViewItem();
                     // The button handlers cast Tag back to ScoringDevice, so every row must carry

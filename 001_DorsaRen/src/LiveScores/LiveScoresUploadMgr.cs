@@ -175,9 +175,9 @@ namespace DorsaRen.LiveScores
             HLRLiveScore tmp = new HLRLiveScore(appState.CurTournGuid, appState.CurTournAuth, liveStripNum,
                 msg.Stopwatch.TotalSeconds, msg.EncounterNum);
             SetFencerData(tmp.Left, msg.LeftFencer,
-                (msg.Priority.HasValue && msg.Priority.Value == ValneTix.Cyrano.CyranoPriority.PriorityLeft));
+                (msg.Priority.HasValue && msg.Priority.Value == ValneTix.Cyrano.CyranoPriority.Left));
             SetFencerData(tmp.Right, msg.RightFencer,
-                (msg.Priority.HasValue && msg.Priority.Value == ValneTix.Cyrano.CyranoPriority.PriorityRight));
+                (msg.Priority.HasValue && msg.Priority.Value == ValneTix.Cyrano.CyranoPriority.Right));
 
             // Remove country code for NCAA
             if (appState.CurTournAuth == "NCAA")
