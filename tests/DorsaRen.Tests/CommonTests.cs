@@ -12,7 +12,7 @@ namespace DorsaRen.Tests
         [Fact]
         public void PreferencesOfTwoSectionsAreSavedAndLoadedBack()
         {
-            TestEnv.NewAppState();
+            TestEnv.Reset();
             LiveScoresUploadMgr.FTLiveToken = "TOKEN1";
             LiveScoresUploadMgr.LiveScoresEnabled = true;
             BroadcastConfigForm.BroadcastPort = 50555;
@@ -68,7 +68,7 @@ namespace DorsaRen.Tests
         [Fact]
         public void TranslateCharsOnlyWhenTheOptionIsOn()
         {
-            AppState state = TestEnv.NewAppState();
+            AppState state = TestEnv.Reset();
             state.TranslateChars = false;
             Assert.Equal("MÜLLER Jörg", Utils.TranslateChars("MÜLLER Jörg"));
 
@@ -80,7 +80,7 @@ namespace DorsaRen.Tests
         [Fact]
         public void AppStateIsSavedAndLoadedWithItsDevicesAndSwitches()
         {
-            AppState state = TestEnv.NewAppState();
+            AppState state = TestEnv.Reset();
             state.CurTournID = 2;
             state.CurTournName = "Spring";
             state.UseFIEIDs = true;

@@ -1,6 +1,12 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using TournamentServer;
 using ValneTix.Common;
+using ValneTix.Cyrano;
 using Xunit;
 
 // The program's singletons (AppState, the Cyrano port, the preferences) are shared: one test at a time.
@@ -9,19 +15,67 @@ using Xunit;
 namespace DorsaRen.Tests
 {
     /// <summary>
-    /// Points the program's data folder at a folder of the test run's own
+    /// What the program sets up at its start, set up once for the test run: a data folder of the
+    /// run's own, one AppState whose DeviceList listens on the Cyrano port, and the stand-in
+    /// tournament server that ServiceClient points at.
     /// </summary>
     internal static class TestEnv
     {
+        /// <summary>
+        /// Not 50100, so the tests can run beside a running program
+        /// </summary>
+        public const int CyranoPort = 50190;
+        public const string LiveToken = "LIVE-TOKEN";
+
+        public static readonly AppState State;
+        public static StandInServer Server { get; private set; }
+        public static int ServerPort { get; private set; }
+
         static TestEnv()
         {
             PathManager.AppDataPath = Path.Combine(Path.GetTempPath(), "DorsaRenTests-" + Guid.NewGuid().ToString("N"));
+            State = AppState.Load();
+            CyranoConnection.Create(State.Devices, CyranoPort);
+            NewServer();
         }
 
-        public static AppState NewAppState()
+        /// <summary>
+        /// A fresh stand-in server (the data file as shipped) on a free port; ServiceClient and
+        /// FTLiveURL point at it.
+        /// </summary>
+        public static void NewServer()
         {
+            Server?.Stop();
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            ServerPort = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            Server = new StandInServer(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "tournament.json"), LiveToken);
+            Server.Start(ServerPort);
+            ServiceClient.SetServer("127.0.0.1:" + ServerPort);
+            LiveScores.LiveScoresUploaderThread.FTLiveURL = "http://127.0.0.1:" + ServerPort;
+        }
+
+        /// <summary>
+        /// The shared AppState as at a first start: no devices, no tournament, default switches.
+        /// </summary>
+        public static AppState Reset()
+        {
+            typeof(AppState).GetField("s_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, State);
+            foreach (ScoringDevice dev in State.Devices.ToList())
+            {
+                dev.Shutdown();
+                State.Devices.RemoveDevice(dev);
+            }
+            State.CurTournID = 0;
+            State.CurTournName = State.CurTournGuid = State.CurTournAuth = "";
+            State.UseFIEIDs = false;
+            State.NoUnassignedHello = false;
+            State.EnableLogging = false;
+            State.SwapBehavior = true;
+            State.TranslateChars = false;
             File.Delete(Path.Combine(PathManager.AppDataPath, "DorsaRen.xml"));
-            return AppState.Load();
+            return State;
         }
     }
 }
