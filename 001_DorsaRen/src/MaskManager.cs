@@ -519,7 +519,7 @@ namespace DorsaRen
 		{
 			IniFile ini = new IniFile();
 			String filename = Path.Combine(MaskPath, "aparat.ini.screen.ini");
-			if (!ini.Load(filename, false))
+			if (!File.Exists(filename) || !ini.Load(filename, false))
 				return;
 			bool bChanged = false;
 			if (ini.GetValue("Screen1", "ModeName").ToLower() == "aparat" &&
@@ -546,7 +546,7 @@ namespace DorsaRen
 		{
 			IniFile ini = new IniFile();
 			String screenFilename = Path.Combine(MaskPath, "aparat.ini.screen.ini");
-			if (!ini.Load(screenFilename, false))
+			if (!File.Exists(screenFilename) || !ini.Load(screenFilename, false))
 				return;
 			if (ini.GetValue("Screen1", "ModeName").ToLower() == "aparat")
 				ini.SetValue("Screen1", "Image", filename);

@@ -29,7 +29,7 @@ namespace DorsaRen
         /// <summary>
         /// A device heard from less recently than this is shown as offline.
         /// </summary>
-        private static readonly TimeSpan kOfflineAfter = TimeSpan.FromSeconds(30);
+        private static readonly TimeSpan kOfflineAfter = TimeSpan.FromSeconds(60);
 
         private readonly AppState m_appState;
         private readonly PoolEventProcessor m_poolProc;
@@ -136,7 +136,7 @@ namespace DorsaRen
                 TeamType = null;
                 DispIndex = 0;
                 UseDescription = Strings.ScoringDevice_Unassigned;
-                if (IsMaskDevice)
+                if (UsesMaskFile)
                     m_mask.ResetMask();
                 return;
             }
@@ -155,7 +155,7 @@ namespace DorsaRen
                 CurBout.PoolNum = pool.PoolNum;
                 CurBout.SequenceNum = 0;
                 UseDescription = string.Format(Strings.ScoringDevice_PoolNum, pool.PoolNum);
-                if (IsMaskDevice)
+                if (UsesMaskFile)
                     m_mask.WritePoolFile(pool, ev, false);
             }
             else if (poolBout != null)
@@ -177,14 +177,14 @@ namespace DorsaRen
                 CurBout.DETableSize = deBout.TableSize;
                 UseDescription = string.Format(IsTeamEvent ? Strings.TeamBoutGroup_Table_of__0__Bout___1_ : Strings.ScoringDevice_TableAndBoutNum,
                     deBout.TableSize, deBout.BoutNum);
-                if (IsMaskDevice)
+                if (UsesMaskFile)
                     SendNextDEBoutToMask(DispIndex);
             }
             else
             {
                 AllBoutsOnStrip = true;
                 UseDescription = Strings.ScoringDevice_BoutsOnStrip;
-                if (IsMaskDevice)
+                if (UsesMaskFile)
                     SendNextDEBoutToMask(DispIndex);
             }
         }
@@ -227,14 +227,16 @@ namespace DorsaRen
             else
                 bNoBout = true;
 
-            if (bNoBout)
+            if (bNoBout && disp.LeftFencer.ID == 0 && disp.RightFencer.ID == 0)
             {
                 // Nothing (more) to fence here: clear the machine
-                disp = NewDisp();
                 disp.State = CyranoMachineState.WaitingForNewBout;
                 disp.Stopwatch = new CyranoTime(3, 0);
                 return disp;
             }
+            // The next bout on the strip may be another event's: the DISP then carries that event
+            disp.EventID = EventID;
+            disp.Weapon = EventWeapon;
             return Outgoing(disp);
         }
 
@@ -414,6 +416,11 @@ namespace DorsaRen
         #region Mask devices
 
         private bool IsMaskDevice => DeviceType == DeviceType.InspirationPoint;
+
+        /// <summary>
+        /// A mask device whose aparat.ini can be reached
+        /// </summary>
+        private bool UsesMaskFile => IsMaskDevice && m_mask.MaskFileExists;
 
         public void ClearMaskScreen()
         {

@@ -99,7 +99,7 @@ namespace ValneTix.Cyrano
         /// <summary>
         /// Event ID factored into base 36 as text string
         /// </summary>
-        public long EventID { get; private set; }
+        public long EventID { get; set; }
 
         /// <summary>
         /// Stage of competition: 0 =pool round, 1-16 = direct elim. round, 100 = final

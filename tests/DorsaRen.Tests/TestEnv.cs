@@ -4,6 +4,9 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Text;
+using System.Threading;
+using Newtonsoft.Json.Linq;
 using TournamentServer;
 using ValneTix.Common;
 using ValneTix.Cyrano;
@@ -54,6 +57,35 @@ namespace DorsaRen.Tests
             Server.Start(ServerPort);
             ServiceClient.SetServer("127.0.0.1:" + ServerPort);
             LiveScores.LiveScoresUploaderThread.FTLiveURL = "http://127.0.0.1:" + ServerPort;
+        }
+
+        /// <summary>
+        /// A read-back route of the stand-in server ("stub/received", "api/livescores", ...), parsed
+        /// </summary>
+        public static JToken Read(string path)
+        {
+            using (var web = new WebClient { Encoding = Encoding.UTF8 })
+                return JToken.Parse(web.DownloadString("http://127.0.0.1:" + ServerPort + "/" + path));
+        }
+
+        /// <summary>
+        /// What the server took on one route, e.g. "PUT /api/v1/poolbouts/4011/scores" (Status, Body)
+        /// </summary>
+        public static JToken[] Received(string methodAndRoute)
+        {
+            return Read("stub/received").Where(r => (string)r["Method"] + " " + (string)r["Route"] == methodAndRoute).ToArray();
+        }
+
+        /// <summary>
+        /// Polls until the condition holds, up to 5 s (uploads, file watchers and replies run on
+        /// threads of their own)
+        /// </summary>
+        public static bool WaitFor(Func<bool> condition)
+        {
+            for (int i = 0; i < 100; i++, Thread.Sleep(50))
+                if (condition())
+                    return true;
+            return false;
         }
 
         /// <summary>
