@@ -27,10 +27,12 @@ namespace DorsaRen {
         }
 
         private void printDoc_PrintPage(object sender, PrintPageEventArgs ppea) {
-            int lineRegionWidth = (int)ppea.PageSettings.PrintableArea.Width;
+            // Mono leaves PrintableArea empty: the page's bounds stand in for it there.
+            RectangleF area = ppea.PageSettings.PrintableArea.IsEmpty ? ppea.PageBounds : ppea.PageSettings.PrintableArea;
+            int lineRegionWidth = (int)area.Width;
             // Each of the four identical blocks gets a quarter of the printable height, truncated
             // to whole units. For example, a height of 1000 gives 250 per block.
-            int lineRegionHeight = (int)(ppea.PageSettings.PrintableArea.Height / 4f);
+            int lineRegionHeight = (int)(area.Height / 4f);
 
             for (int i = 0; i < 4; ++i) {
                 // Get the selected boxes and match the text.
