@@ -62,7 +62,6 @@ namespace DorsaRen
                     return;
                 ServiceClient.SetServer(dlg.ServerName);
             }
-            Preferences.Save();
 
             AppState appState = AppState.Load();
             CyranoConnection.EnableLogging = appState.EnableLogging;
