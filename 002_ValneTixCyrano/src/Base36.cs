@@ -1,4 +1,3 @@
-using System;
 using System.Text;
 
 namespace ValneTix.Cyrano
@@ -12,27 +11,17 @@ namespace ValneTix.Cyrano
         private const string kDigits = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ";
 
         /// <summary>
-        /// Number to base 36 text; 0 gives "0" and a negative number gets a leading '-'.
+        /// Number to base 36 text; 0 gives "0".
         /// </summary>
         public static string NumberToBase36( long number )
         {
-            if( number == 0 )
-            {
-                return "0";
-            }
-
             StringBuilder builder = new StringBuilder();
-            ulong value = ( number < 0 ) ? (ulong)( -( number + 1 ) ) + 1 : (ulong)number;
-            while( value > 0 )
+            do
             {
-                builder.Insert( 0, kDigits[ (int)( value % 36 ) ] );
-                value /= 36;
+                builder.Insert( 0, kDigits[ (int)( number % 36 ) ] );
+                number /= 36;
             }
-
-            if( number < 0 )
-            {
-                builder.Insert( 0, '-' );
-            }
+            while( number > 0 );
             return builder.ToString();
         }
 
@@ -41,24 +30,17 @@ namespace ValneTix.Cyrano
         /// </summary>
         public static long Base36ToNumber( string text )
         {
-            if( string.IsNullOrWhiteSpace( text ) )
-            {
-                return 0;
-            }
-
-            text = text.Trim().ToUpperInvariant();
-            bool negative = text.StartsWith( "-", StringComparison.Ordinal );
             long result = 0;
-            for( int i = negative ? 1 : 0; i < text.Length; i++ )
+            foreach( char c in ( text ?? "" ).Trim().ToUpperInvariant() )
             {
-                int digit = kDigits.IndexOf( text[ i ] );
+                int digit = kDigits.IndexOf( c );
                 if( digit < 0 )
                 {
                     return 0;
                 }
-                result = unchecked( result * 36 + digit );
+                result = result * 36 + digit;
             }
-            return negative ? -result : result;
+            return result;
         }
     }
 }
