@@ -44,22 +44,21 @@ namespace DorsaRen.Tests
             protected override bool OnThreadUpdate(object stateInfo)
             {
                 Interlocked.Increment(ref Updates);
-                Thread.Sleep(10);
-                return true;
+                return true;   // at once: the worker thread's own pause keeps it from spinning
             }
             protected override void OnThreadShutdown(object stateInfo) => ShutDown = true;
         }
 
         [Fact]
-        public void WorkerThreadUpdatesUntilShutdown()
+        public void WorkerThreadUpdatesWithAPauseUntilShutdown()
         {
             var worker = new CountingThread();
             worker.Startup();
-            SpinWait.SpinUntil(() => worker.Updates >= 3, 5000);
+            Thread.Sleep(300);
             worker.Shutdown();
 
             int count = worker.Updates;
-            Assert.True(count >= 3);
+            Assert.InRange(count, 3, 60);
             Assert.True(worker.ShutDown);
             Thread.Sleep(100);
             Assert.Equal(count, worker.Updates);

@@ -4,12 +4,14 @@ namespace ValneTix.Common
 {
     /// <summary>
     /// Background thread: OnThreadStartup once, then OnThreadUpdate over and over until it returns
-    /// false or Shutdown is called, then OnThreadShutdown.
+    /// false or Shutdown is called, then OnThreadShutdown. A short pause between updates keeps an
+    /// update that returns at once from spinning the thread.
     /// </summary>
     public abstract class FTWorkerThread
     {
         private Thread m_thread;
         private volatile bool m_bStop;
+        private const int kUpdatePauseMs = 10;
 
         public void Startup(object stateInfo = null)
         {
@@ -20,6 +22,7 @@ namespace ValneTix.Common
                 {
                     while (!m_bStop && OnThreadUpdate(stateInfo))
                     {
+                        Thread.Sleep(kUpdatePauseMs);
                     }
                 }
                 OnThreadShutdown(stateInfo);
