@@ -552,7 +552,7 @@ namespace DorsaRen
             // Always constant per current scoring rule
             dispMsg.Priority = CyranoPriority.None;
             dispMsg.RefereeID = bout.Referee1 != null ? bout.Referee1.ID : 0;
-            dispMsg.RefereeName = bout.Referee1 != null ? bout.Referee1.Name : null;
+            dispMsg.RefereeName = bout.Referee1 != null ? Utils.TranslateChars(bout.Referee1.Name) : null;
             dispMsg.RefereeCountry = bout.Referee1 != null ? bout.Referee1.CountryAbbr : null;
 
             // Start time is when the strip becomes active

@@ -298,6 +298,12 @@ namespace DorsaRen.Tests
                 Assert.Equal(ACK, m.End(5, 2)?.Command);
                 Assert.Equal(1001, (long)Machine.Body("PUT /api/v1/poolbouts/4011/scores")["WinnerID"]);
             }
+            using (var de = new Machine(state, "3", Machine.UseDEBout(203, 5033)))
+            {
+                CyranoMessage disp = de.Next();
+                Assert.Equal("OZDEMIR Kerem", disp?.RightFencer.Name);
+                Assert.Equal("CHATEAU Helene", disp.RefereeName);
+            }
         }
 
         [Fact]
