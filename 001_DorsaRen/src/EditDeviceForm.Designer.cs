@@ -49,6 +49,8 @@ namespace DorsaRen
             this.txtLiveStrip = new System.Windows.Forms.TextBox();
             this.chkAllDays = new System.Windows.Forms.CheckBox();
             this.chkSmartNext = new System.Windows.Forms.CheckBox();
+            this.label14 = new System.Windows.Forms.Label();
+            this.txtMaskPath = new System.Windows.Forms.TextBox();
             this.gbOptions.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.udNameLen)).BeginInit();
             this.gbDevType.SuspendLayout();
@@ -240,6 +242,8 @@ namespace DorsaRen
             this.gbDevType.Controls.Add(this.label8);
             this.gbDevType.Controls.Add(this.label3);
             this.gbDevType.Controls.Add(this.txtAddress);
+            this.gbDevType.Controls.Add(this.label14);
+            this.gbDevType.Controls.Add(this.txtMaskPath);
             this.gbDevType.Name = "gbDevType";
             this.gbDevType.TabStop = false;
             // 
@@ -283,6 +287,16 @@ namespace DorsaRen
             resources.ApplyResources(this.chkSmartNext, "chkSmartNext");
             this.chkSmartNext.Name = "chkSmartNext";
             this.chkSmartNext.UseVisualStyleBackColor = true;
+            // 
+            // label14
+            // 
+            resources.ApplyResources(this.label14, "label14");
+            this.label14.Name = "label14";
+            // 
+            // txtMaskPath
+            // 
+            resources.ApplyResources(this.txtMaskPath, "txtMaskPath");
+            this.txtMaskPath.Name = "txtMaskPath";
             // 
             // EditDeviceForm
             // 
@@ -350,5 +364,7 @@ namespace DorsaRen
         private System.Windows.Forms.TextBox txtTags;
         private System.Windows.Forms.CheckBox chkAllDays;
         private System.Windows.Forms.CheckBox chkSmartNext;
+        private System.Windows.Forms.Label label14;
+        private System.Windows.Forms.TextBox txtMaskPath;
     }
 }

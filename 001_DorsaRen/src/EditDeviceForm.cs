@@ -6,6 +6,7 @@ using ValneTix.Cyrano;
 using System.Net;
 using DorsaRen.Properties;
 using System.Linq;
+using System.IO;
 
 namespace DorsaRen
 {
@@ -36,6 +37,7 @@ namespace DorsaRen
                 txtStrip.Text = dev.StripNumber;
                 txtAddress.Text = (dev.Address == null) ? "" : dev.Address.ToString();
                 txtPort.Text = dev.Port.ToString();
+                txtMaskPath.Text = dev.MaskPath;
                 cbCyranoVer.SelectedIndex = (int) dev.CyranoVersion;
                 // Setting SelectedItem raises cbDevType_SelectedIndexChanged. The address text is
                 // already filled by then, so the handler only overwrites port and protocol when
@@ -411,6 +413,7 @@ namespace DorsaRen
             string ipAddr = txtAddress.Text.Trim();
             string portNum = txtPort.Text.Trim();
             string tags = txtTags.Text.Trim();
+            string maskPath = txtMaskPath.Text.Trim();
 
             if (string.IsNullOrEmpty(strip))
             {
@@ -464,6 +467,19 @@ namespace DorsaRen
                 MessageBox.Show(Strings.NewDeviceForm_Please_enter_a_valid_port_number_between_0_and_65535, Strings.NewDeviceForm_Error);
                 return;
             }
+            // Only an Inspiration Point device is driven through the Mask files in its path.
+            if (devType == DeviceType.InspirationPoint && string.IsNullOrEmpty(maskPath))
+            {
+                Cursor.Current = Cursors.Default;
+                MessageBox.Show(Strings.EditDeviceForm_Please_enter_the_path_to_the_Mask_directory_on_the_strip_PC_, Strings.NewDeviceForm_Error);
+                return;
+            }
+            if (devType == DeviceType.InspirationPoint && !Directory.Exists(maskPath))
+            {
+                Cursor.Current = Cursors.Default;
+                MessageBox.Show(Strings.EditDeviceForm_Unable_to_access_the_MASK_path_, Strings.NewDeviceForm_Error);
+                return;
+            }
 
             // All checks have passed by this point, so no field of m_device changes unless every
             // input is valid.
@@ -491,9 +507,11 @@ namespace DorsaRen
 
             m_device.Address = ip;
             m_device.Port = port;
+            // Both OnChangedAddress and SetEventAndUsage below use the Mask path.
+            m_device.MaskPath = maskPath;
             m_device.CyranoVersion = (CyranoVersion)cbCyranoVer.SelectedIndex;
-            // This is called after address, port and protocol are all assigned, so it sees the new
-            // values.
+            // This is called after address, port, protocol and Mask path are all assigned, so it sees
+            // the new values.
             m_device.OnChangedAddress();
 
             Event theEvent = cbEvents.SelectedItem as Event;

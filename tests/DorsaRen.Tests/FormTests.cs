@@ -103,6 +103,63 @@ namespace DorsaRen.Tests
             Assert.Empty(strings.Where(p => string.IsNullOrWhiteSpace((string)p.GetValue(null))).Select(p => p.Name));
         }
 
+        [Fact]
+        public void DeviceDialogRefusesEachBadInputThenAddsAnInspirationPointDeviceWithItsMaskPath()
+        {
+            AppState state = TestEnv.Reset();
+            TestEnv.NewServer();
+            state.CurTournID = 2;
+            state.Devices.AddDevice(new ScoringDevice(state) { StripNumber = "9", Address = IPAddress.Parse("127.0.0.9") });
+            string dir = Path.Combine(Path.GetTempPath(), "DorsaRenMask-" + Guid.NewGuid().ToString("N"));
+            using (var dlg = new EditDeviceForm(null, state))
+            {
+                dlg.Show();
+                var cbEvents = (ComboBox)Field(dlg, "cbEvents");
+                cbEvents.SelectedItem = cbEvents.Items.Cast<object>().Single(e => e.GetType().GetProperty("ID")?.GetValue(e) is long id && id == 201);
+                ((ComboBox)Field(dlg, "cbDevType")).SelectedItem = DeviceType.InspirationPoint;
+                // strip, live strip (null: unticked), address, port, Mask path: the message each gets
+                List<string> Ok(string strip, string live, string address, string port, string maskPath)
+                {
+                    ((TextBox)Field(dlg, "txtStrip")).Text = strip;
+                    ((CheckBox)Field(dlg, "chkLiveScores")).Checked = live != null;
+                    ((TextBox)Field(dlg, "txtLiveStrip")).Text = live ?? "";
+                    ((TextBox)Field(dlg, "txtAddress")).Text = address;
+                    ((TextBox)Field(dlg, "txtPort")).Text = port;
+                    ((TextBox)Field(dlg, "txtMaskPath")).Text = maskPath;
+                    return Answering(() => Click(dlg, "butOk_Click"));
+                }
+                string Refused(string text) => Strings.NewDeviceForm_Error + ": " + text;
+
+                Assert.Equal(new[] { Refused(Strings.NewDeviceForm_Please_enter_a_strip_number_of_16_characters_or_less_) }, Ok(" ", null, "127.0.0.5", "50100", dir));
+                Assert.Equal(new[] { Refused(Strings.EditDeviceForm_NoCommas) }, Ok("1,2", null, "127.0.0.5", "50100", dir));
+                Assert.Equal(new[] { Refused(Strings.EditDeviceForm_NeedLiveStripNum) }, Ok("1", "", "127.0.0.5", "50100", dir));
+                Assert.Equal(new[] { Refused(Strings.NewDeviceForm_Strip_numbers_must_be_16_characters_or_less_) }, Ok(new string('1', 17), null, "127.0.0.5", "50100", dir));
+                Assert.Equal(new[] { Refused(Strings.NewDeviceForm_A_device_already_exists_with_the_specified_strip_number_) }, Ok("9", null, "127.0.0.5", "50100", dir));
+                Assert.Equal(new[] { Refused(Strings.NewDeviceForm_Please_enter_a_valid_IP_address_in_the_form_of_xxx_xxx_xxx_xxx) }, Ok("1", null, "127.0.0.x", "50100", dir));
+                Assert.Equal(new[] { Refused(Strings.EditDeviceForm_A_device_already_exists_with_the_specified_IP_Address_) }, Ok("1", null, "127.0.0.9", "50100", dir));
+                Assert.Equal(new[] { Refused(Strings.NewDeviceForm_Please_enter_a_valid_port_number_between_0_and_65535) }, Ok("1", null, "127.0.0.5", "70000", dir));
+                Assert.Equal(new[] { Refused(Strings.EditDeviceForm_Please_enter_the_path_to_the_Mask_directory_on_the_strip_PC_) }, Ok("1", null, "127.0.0.5", "50100", " "));
+                Assert.Equal(new[] { Refused(Strings.EditDeviceForm_Unable_to_access_the_MASK_path_) }, Ok("1", null, "127.0.0.5", "50100", dir));
+                Assert.Equal(DialogResult.None, dlg.DialogResult);
+                Assert.Single(state.Devices);
+
+                Directory.CreateDirectory(dir);
+                File.WriteAllText(Path.Combine(dir, "aparat.ini"), "[Stan]\nFightStatus=Ready\n");
+                Assert.Empty(Ok("1", null, "127.0.0.5", "50100", dir));
+                Assert.Equal(DialogResult.OK, dlg.DialogResult);
+            }
+            ScoringDevice dev = state.Devices.Single(d => d.StripNumber == "1");
+            Assert.Equal(dir, dev.MaskPath);
+            Assert.True(File.Exists(Path.Combine(dir, "aparat.ini.poule.ini")));   // the chosen pool, written to the Mask
+            System.Threading.Thread.Sleep(300);
+            File.WriteAllText(Path.Combine(dir, "aparat.ini"), "[Stan]\nFightStatus=Fight\nLScore=1\nRScore=0\n");
+            Assert.True(TestEnv.WaitFor(() => dev.StatusMessage == Strings.ScoringDevice_Fencing));   // watched since OK
+            using (var edit = new EditDeviceForm(dev, state))
+                Assert.Equal(dir, ((TextBox)Field(edit, "txtMaskPath")).Text);
+            dev.Shutdown();
+            Directory.Delete(dir, true);
+        }
+
         /// <summary>
         /// The event chosen in the event dialog, then OK
         /// </summary>
