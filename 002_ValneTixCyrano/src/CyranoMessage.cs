@@ -252,12 +252,11 @@ namespace ValneTix.Cyrano
         {
             get
             {
-                // Matches the state set by the constructor plus a 3:00 clock and state W;
-                // Stopwatch must be non-null whenever State is WaitingForNewBout, since it is
-                // dereferenced without a check.
+                // Matches the state set by the constructor plus a 3:00 clock and state W; a
+                // message without a clock is not cleared.
                 return ( State.HasValue && State.Value == CyranoMachineState.WaitingForNewBout &&
                          RoundNum == 0 && PoolTableNum == "" && SequenceNum == 0 && EncounterNum == 1 &&
-                         Stopwatch.Minute == 3 && Stopwatch.Second == 0 &&
+                         Stopwatch != null && Stopwatch.Minute == 3 && Stopwatch.Second == 0 &&
                          IsTeam == null && 
                          RightFencer.ID == 0 && RightFencer.Name == "" && RightFencer.Country == "" && 
                          RightFencer.Score == 0 && RightFencer.ScoreState == CyranoScoreState.Undefined &&
@@ -456,9 +455,6 @@ namespace ValneTix.Cyrano
             // Scoring Machine state
             if( State != null )
             {
-                // MedicalBreak has no case here, so it is sent as an empty field yet still marks
-                // the section non-empty; the parser reads "J" into MedicalBreak, so that state
-                // does not survive a round trip.
                 switch( State )
                 {
                     case CyranoMachineState.Fencing:
@@ -475,6 +471,9 @@ namespace ValneTix.Cyrano
                         break;
                     case CyranoMachineState.WaitingForNewBout:
                         builder.Append( "W" );
+                        break;
+                    case CyranoMachineState.MedicalBreak:
+                        builder.Append( "J" );
                         break;
                 }
                 emptyString = false;

@@ -17,7 +17,7 @@ namespace ValneTix.Cyrano
         /// Open the socket
         /// </summary>
         /// <param name="port">Port number to send via</param>
-        /// <param name="macID">Mac ID of ethernet adapter to send via, e.g. "0A-27-9B-D7-22-13"</param>
+        /// <param name="macID">Mac ID of ethernet adapter to send via, e.g. "0A-27-9B-D7-22-13", or the adapter's NetworkInterface.Id</param>
         /// <returns>false if port and macID bad, or macID can't be found; true otherwise</returns>
         public static bool Open( int port, string macID)
         {
@@ -32,8 +32,9 @@ namespace ValneTix.Cyrano
             // port, though, is re-applied below.
             if( m_socket == null )
             {
-                // find the NIC object for the given mac ID
-                NetworkInterface network = NetworkInterface.GetAllNetworkInterfaces().FirstOrDefault(n => n.Id == macID);
+                // find the NIC object for the given mac ID (or interface ID)
+                NetworkInterface network = NetworkInterface.GetAllNetworkInterfaces().FirstOrDefault(n => n.Id == macID ||
+                    string.Equals(n.GetPhysicalAddress().ToString(), macID.Replace("-", ""), StringComparison.OrdinalIgnoreCase));
                 if (network == null)
                 {
                     s_log.WarnFormat("Unable to find NIC with ID of {0}", macID);

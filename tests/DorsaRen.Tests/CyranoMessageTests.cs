@@ -111,6 +111,18 @@ namespace DorsaRen.Tests
         }
 
         [Fact]
+        public void MedicalBreakIsWrittenOutAndAWaitWithoutAClockIsNoClearedMachine()
+        {
+            var info = new CyranoMessage(CyranoVersion.Cyrano10, CyranoCommand.Info, "1", "F", 10) { State = CyranoMachineState.MedicalBreak };
+            Assert.Equal(CyranoMachineState.MedicalBreak, Assert.Single(CyranoMessage.Parse(info.ToString(), "test")).State);
+
+            var wait = new CyranoMessage(CyranoVersion.Cyrano10, CyranoCommand.Info, "1", "", 0) { State = CyranoMachineState.WaitingForNewBout };
+            CyranoMessage back = Assert.Single(CyranoMessage.Parse(wait.ToString(), "test"));
+            Assert.Null(back.Stopwatch);
+            Assert.False(back.IsClearedMachine);
+        }
+
+        [Fact]
         public void AckAndNakHaveOnlyTheRequiredSection()
         {
             var ack = new CyranoMessage(CyranoVersion.Cyrano10, CyranoCommand.Acknowledge, "3", "F", 36);
