@@ -176,6 +176,9 @@ namespace DorsaRen
 				}
 				else
 				{
+					// A forwarder deleted but not added again has left the list: so does its row.
+					if (!ForwardMgr.Forwarders.Contains(fd))
+						gridForward.Rows.Remove(row);
 					MessageBox.Show(DorsaRen.Properties.Strings.BroadcastConfigForm_An_error_occurred_while_trying_to_initialize_the_forwarder_, DorsaRen.Properties.Strings.NewDeviceForm_Error);
 				}
 			}
@@ -260,22 +263,26 @@ namespace DorsaRen
 				adapter = ai.MacID;
 			}
 
-			// The broadcaster is reopened only when enabled and the port or adapter differs from
-			// the saved values.
-			if (chkEnableBroadcast.Checked && (port != BroadcastPort || adapter != BroadcastAdapter))
+			// The broadcaster is reopened only when enabled and it was disabled, or the port or
+			// adapter differs from the saved values.
+			if (chkEnableBroadcast.Checked && (!BroadcastEnabled || port != BroadcastPort || adapter != BroadcastAdapter))
 			{
 				try
 				{
 					// The saved port and adapter change only after Open succeeds. On failure they
-					// keep their old values and the dialog stays open.
+					// keep their old values, a broadcaster that was enabled is opened on them again
+					// and the dialog stays open.
 					CyranoMulticastBroadcaster.Close();
-					CyranoMulticastBroadcaster.Open(port, adapter);
+					if (!CyranoMulticastBroadcaster.Open(port, adapter))
+						throw new InvalidOperationException("Unable to open the broadcaster on the adapter and port");
 					BroadcastPort = port;
 					BroadcastAdapter = adapter;
 				}
 				catch (Exception ex)
 				{
 					s_log.Error("Error changing broadcast port", ex);
+					if (BroadcastEnabled)
+						CyranoMulticastBroadcaster.Open(BroadcastPort, BroadcastAdapter);
 					MessageBox.Show(DorsaRen.Properties.Strings.BroadcastConfigForm_An_error_occurred_while_trying_to_change_the_broadcast_port_, DorsaRen.Properties.Strings.NewDeviceForm_Error);
 					return;
 				}

@@ -72,12 +72,15 @@ namespace DorsaRen
         /// </summary>
         public void MoveDeviceUp(ScoringDevice dev)
         {
-            int i = m_list.IndexOf(dev);
-            if (i > 0)
+            lock (m_lockObj)
             {
-                ScoringDevice devBefore = m_list[i - 1];
-                m_list.Remove(devBefore);
-                m_list.Insert(i, devBefore);
+                int i = m_list.IndexOf(dev);
+                if (i > 0)
+                {
+                    ScoringDevice devBefore = m_list[i - 1];
+                    m_list.Remove(devBefore);
+                    m_list.Insert(i, devBefore);
+                }
             }
         }
 
@@ -87,11 +90,14 @@ namespace DorsaRen
         /// </summary>
         public void MoveDeviceDown(ScoringDevice dev)
         {
-            int i = m_list.IndexOf(dev);
-            if (i < m_list.Count - 1)
+            lock (m_lockObj)
             {
-                m_list.Remove(dev);
-                m_list.Insert(i + 1, dev);
+                int i = m_list.IndexOf(dev);
+                if (i < m_list.Count - 1)
+                {
+                    m_list.Remove(dev);
+                    m_list.Insert(i + 1, dev);
+                }
             }
         }
 
@@ -103,7 +109,8 @@ namespace DorsaRen
 
             // SingleOrDefault throws InvalidOperationException if two devices share the sender's
             // address. It returns null when none match.
-            ScoringDevice dev = m_list.SingleOrDefault(d => Equals(d.Address, sender));
+            ScoringDevice dev;
+            lock (m_lockObj) dev = m_list.SingleOrDefault(d => Equals(d.Address, sender));
             if (dev != null)
             {
                 return dev.OnCyranoEndBout(inMsg);
@@ -116,7 +123,8 @@ namespace DorsaRen
         {
             ForwardMgr.Send(inMsg);
 
-            ScoringDevice dev = m_list.SingleOrDefault(d => Equals(d.Address, sender));
+            ScoringDevice dev;
+            lock (m_lockObj) dev = m_list.SingleOrDefault(d => Equals(d.Address, sender));
             if (dev != null)
             {
                 return dev.OnCyranoNextBout(inMsg);
@@ -129,7 +137,8 @@ namespace DorsaRen
         {
             ForwardMgr.Send(inMsg);
 
-            ScoringDevice dev = m_list.SingleOrDefault(d => Equals(d.Address, sender));
+            ScoringDevice dev;
+            lock (m_lockObj) dev = m_list.SingleOrDefault(d => Equals(d.Address, sender));
             if (dev != null)
             {
                 return dev.OnCyranoPreviousBout(inMsg);
@@ -145,7 +154,8 @@ namespace DorsaRen
         {
             CyranoMessage outMsg = null;
 
-            ScoringDevice dev = m_list.SingleOrDefault(d => Equals(d.Address, sender));
+            ScoringDevice dev;
+            lock (m_lockObj) dev = m_list.SingleOrDefault(d => Equals(d.Address, sender));
             if (dev != null)
             {
                 outMsg = dev.OnCyranoReceiveInfo(inMsg);

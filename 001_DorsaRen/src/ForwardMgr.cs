@@ -168,19 +168,18 @@ namespace DorsaRen
             if ( newList.Any() )
             {
                 List<ForwardData> toDelete = new List<ForwardData>();
-                // If a Close throws, the loop stops: only forwarders closed before it are removed,
-                // and the rest stay open in the list.
-                try
+                // A Close that throws is logged; that forwarder is removed like the others.
+                foreach ( ForwardData data in s_forwarders)
                 {
-                    foreach ( ForwardData data in s_forwarders)
+                    toDelete.Add( data );
+                    try
                     {
                         data.Forwarder.Close();
-                        toDelete.Add( data );
                     }
-                }
-                catch ( Exception ex )
-                {
-                    s_log.Error( "Error deleting forwarder", ex );
+                    catch ( Exception ex )
+                    {
+                        s_log.Error( "Error deleting forwarder", ex );
+                    }
                 }
 
                 // Removed after the loop because changing s_forwarders inside its foreach would

@@ -192,7 +192,7 @@ namespace DorsaRen
 		{
 			foreach (IniSection otherSec in other.m_sections)
 			{
-				IniSection curSec = m_sections.SingleOrDefault(s => s.Name == otherSec.Name);
+				IniSection curSec = m_sections.FirstOrDefault(s => s.Name == otherSec.Name);
 				// A section in other that is missing here counts as a difference at once.
 				if (curSec == null)
 					return true;

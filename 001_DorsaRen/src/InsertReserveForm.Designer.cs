@@ -15,6 +15,10 @@ namespace DorsaRen {
             if (disposing && (components != null)) {
                 components.Dispose();
             }
+            if (disposing) {
+                m_font.Dispose();
+                m_format.Dispose();
+            }
             base.Dispose(disposing);
         }
 

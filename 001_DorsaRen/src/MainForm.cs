@@ -723,19 +723,19 @@ namespace DorsaRen
             {
                 List<ScoringDevice> legacy = new List<ScoringDevice>();
 
-                try
+                // Shut down communication before we delete the device records,
+                // otherwise we end up in a bad state.
+                foreach (ScoringDevice dev in m_appState.Devices)
                 {
-                    // Shut down communication before we delete the device records,
-                    // otherwise we end up in a bad state.
-                    foreach (ScoringDevice dev in m_appState.Devices)
+                    legacy.Add(dev);
+                    try
                     {
                         dev.Shutdown();
-                        legacy.Add(dev);
                     }
-                }
-                catch (Exception ex)
-                {
-                    s_log.Error("Error deleting device", ex);
+                    catch (Exception ex)
+                    {
+                        s_log.Error("Error deleting device", ex);
+                    }
                 }
 
                 foreach (var dev2 in legacy)

@@ -73,7 +73,7 @@ namespace DorsaRen {
                         watcher.Error += OnFileError;
                         // The state is registered before events are enabled, so the handlers'
                         // dictionary lookup finds it on the first event.
-                        m_fsWatchers.Add(watcher, new MaskDeviceState(dev));
+                        lock (m_fsWatchers) m_fsWatchers.Add(watcher, new MaskDeviceState(dev));
                         watcher.EnableRaisingEvents = true;
                         s_log.Info($"Watching {maskFile}");
                     }
@@ -107,18 +107,22 @@ namespace DorsaRen {
             watcher.EnableRaisingEvents = false;
             watcher.Changed -= OnFileChanged;
             watcher.Error -= OnFileError;
-            m_fsWatchers.Remove(watcher);
+            lock (m_fsWatchers) m_fsWatchers.Remove(watcher);
+            watcher.Dispose();
         }
 
         private static void OnFileError(object sender, ErrorEventArgs eventArgs) {
             var watcher = (FileSystemWatcher)sender;
-            var state = m_fsWatchers[watcher];
+            MaskDeviceState state;
+            // An event still on its way when the device is removed finds no state.
+            lock (m_fsWatchers) if (!m_fsWatchers.TryGetValue(watcher, out state)) return;
             s_log.ErrorFormat("File watcher for strip {0} error: {1}", state.Device.StripNumber, eventArgs.GetException().Message);
         }
 
         private static void OnFileChanged(object sender, FileSystemEventArgs eventArgs) {
             var watcher = (FileSystemWatcher)sender;
-            var state = m_fsWatchers[watcher];
+            MaskDeviceState state;
+            lock (m_fsWatchers) if (!m_fsWatchers.TryGetValue(watcher, out state)) return;
             var lastWrite = File.GetLastWriteTime(eventArgs.FullPath);
             // FileSystemWatcher often raises several Changed events for one save, so events within
             // 250 ms of the last processed write time are dropped. Only a write time more than 250
@@ -126,7 +130,15 @@ namespace DorsaRen {
             if ((lastWrite - state.LastUpdate).TotalMilliseconds > 250) { // Non serial match end msg received
                 state.LastUpdate = lastWrite;
                 var ini = new IniFile();
-                ini.Load(eventArgs.FullPath, true);
+                // A file gone or unreadable by the time the event is handled is skipped: the
+                // exception would otherwise end the watcher's callback thread.
+                try {
+                    ini.Load(eventArgs.FullPath, true);
+                }
+                catch (Exception ex) {
+                    s_log.Error($"Error reading {eventArgs.FullPath}", ex);
+                    return;
+                }
                 if (state.HasSignficantChange(ini)) {
                     s_log.DebugFormat("File {0} for strip {1} changed", eventArgs.FullPath, state.Device.StripNumber);
                     var cyMsg = INIToCyrano(ini, state.Device);
@@ -293,10 +305,10 @@ namespace DorsaRen {
         static void ParseTime(string time, out int min, out int sec) {
             min = 0;
             sec = 0;
-            var regex = new Regex(@"\d\d:\d\d");
+            var regex = new Regex(@"^\d\d:\d\d");
             if (regex.Match(time).Success) {
                 // Time is read from fixed positions as "MM:SS", e.g. "02:45" gives 2 minutes and
-                // 45 seconds. Text without the pattern gives 0:00.
+                // 45 seconds. Text that doesn't start with the pattern gives 0:00.
                 min = int.Parse(time.Substring(0, 2));
                 sec = int.Parse(time.Substring(3, 2));
             }

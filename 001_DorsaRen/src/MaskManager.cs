@@ -17,6 +17,12 @@ namespace DorsaRen
 
         public bool UseMask { get; set; }
 
+        /// <summary>
+        /// Held for each load-modify-save of aparat.ini, so that one update doesn't save over
+        /// another with the values it loaded before.
+        /// </summary>
+        private readonly object m_iniLock = new object();
+
         public string MaskPath { get; set; } = "";
         public bool MaskFileExists { get { return File.Exists(Path.Combine(MaskPath, "aparat.ini")); } }
 
@@ -27,12 +33,15 @@ namespace DorsaRen
         /// </summary>
         public void WritePoolFile(ValneTix.Api.v1.Pool p, ValneTix.Api.v1.Event ev, bool bUsingCyrano)
 		{
-			IniFile mainIni = new IniFile();
-			String filename = Path.Combine(MaskPath, "aparat.ini");
-			mainIni.Load(filename, true);
-			SendPoolToMask(p, mainIni, bUsingCyrano);
-			mainIni.SetValue("Stan", "CompID", ev.DispIndex.ToString());
-			mainIni.Save(filename);
+			lock (m_iniLock)
+			{
+				IniFile mainIni = new IniFile();
+				String filename = Path.Combine(MaskPath, "aparat.ini");
+				mainIni.Load(filename, true);
+				SendPoolToMask(p, mainIni, bUsingCyrano);
+				mainIni.SetValue("Stan", "CompID", ev.DispIndex.ToString());
+				mainIni.Save(filename);
+			}
 		}
 
         /// <summary>
@@ -155,8 +164,8 @@ namespace DorsaRen
 		}
 
         /// <summary>
-        /// Returns at once. The file is written later on a pool thread, and nothing here orders it
-        /// against other queued writes to aparat.ini.
+        /// Returns at once. The file is written later on a pool thread, under m_iniLock like the
+        /// other writes to aparat.ini.
         /// </summary>
         public void SendPoolBoutToMask(CyranoMessage dispMsg, long boutID)
 		{
@@ -175,26 +184,29 @@ namespace DorsaRen
 			PoolStateArgs args = (PoolStateArgs)stateInfo;
 			CyranoMessage disp = args.dispMsg;
 
-			IniFile ini = new IniFile();
-			String filename = Path.Combine(MaskPath, "aparat.ini");
-			ini.Load(filename, true);
+			lock (m_iniLock)
+			{
+				IniFile ini = new IniFile();
+				String filename = Path.Combine(MaskPath, "aparat.ini");
+				ini.Load(filename, true);
 
-			ini.SetValue("Stan", "LPlayerName", disp.LeftFencer.Name);
-			ini.SetValue("Stan", "LCountryName", disp.LeftFencer.Country);
-			ini.SetValue("Stan", "LPlayerLicense", disp.LeftFencer.ID.ToString());
-			ini.SetValue("Stan", "RPlayerName", disp.RightFencer.Name);
-			ini.SetValue("Stan", "RCountryName", disp.RightFencer.Country);
-			ini.SetValue("Stan", "RPlayerLicense", disp.RightFencer.ID.ToString());
-			ini.SetValue("Stan", "PisteName", disp.StripNum);
-			ini.SetValue("Stan", "CurrentPouleBout", disp.SequenceNum.ToString());
-			ini.SetValue("Stan", "FightID", args.boutID.ToString());
-			ini.SetValue("Stan", "FightStatus", "Ready");
-			// The phase line is the pool/table value followed by the bout number. For example,
-			// bout 5 gives "<PoolTableNum> / B 5".
-			ini.SetValue("Stan", "FazaTurnieju", String.Format("{0} / B {1}", disp.PoolTableNum, disp.SequenceNum));
-			ini.SetValue("Stan", "MsgRed", "");
+				ini.SetValue("Stan", "LPlayerName", disp.LeftFencer.Name);
+				ini.SetValue("Stan", "LCountryName", disp.LeftFencer.Country);
+				ini.SetValue("Stan", "LPlayerLicense", disp.LeftFencer.ID.ToString());
+				ini.SetValue("Stan", "RPlayerName", disp.RightFencer.Name);
+				ini.SetValue("Stan", "RCountryName", disp.RightFencer.Country);
+				ini.SetValue("Stan", "RPlayerLicense", disp.RightFencer.ID.ToString());
+				ini.SetValue("Stan", "PisteName", disp.StripNum);
+				ini.SetValue("Stan", "CurrentPouleBout", disp.SequenceNum.ToString());
+				ini.SetValue("Stan", "FightID", args.boutID.ToString());
+				ini.SetValue("Stan", "FightStatus", "Ready");
+				// The phase line is the pool/table value followed by the bout number. For example,
+				// bout 5 gives "<PoolTableNum> / B 5".
+				ini.SetValue("Stan", "FazaTurnieju", String.Format("{0} / B {1}", disp.PoolTableNum, disp.SequenceNum));
+				ini.SetValue("Stan", "MsgRed", "");
 
-			ini.Save(filename);
+				ini.Save(filename);
+			}
 		}
 		#endregion
 
@@ -274,39 +286,42 @@ namespace DorsaRen
 		{
 			DEStateArgs args = (DEStateArgs)stateInfo;
 
-			IniFile ini = new IniFile();
-			String filename = Path.Combine(MaskPath, "aparat.ini");
-			ini.Load(filename, true);
+			lock (m_iniLock)
+			{
+				IniFile ini = new IniFile();
+				String filename = Path.Combine(MaskPath, "aparat.ini");
+				ini.Load(filename, true);
 
-            ini.SetValue("Stan", "Cyrano", (args.bUsingCyrano) ? "1" : "0");
-            ini.SetValue("Stan", "PisteName", args.stripNum);
-			ini.SetValue("Stan", "Runda", "1");
-			ini.SetValue("Stan", "Swap", "0");
-			ini.SetValue("Stan", "FightMode", "Tableau");
-			ini.SetValue("Stan", "Poule", "-1");
+	            ini.SetValue("Stan", "Cyrano", (args.bUsingCyrano) ? "1" : "0");
+	            ini.SetValue("Stan", "PisteName", args.stripNum);
+				ini.SetValue("Stan", "Runda", "1");
+				ini.SetValue("Stan", "Swap", "0");
+				ini.SetValue("Stan", "FightMode", "Tableau");
+				ini.SetValue("Stan", "Poule", "-1");
 
-			ini.SetValue("Stan", "LPlayerName", args.leftName);
-            ini.SetValue("Stan", "LCountryName", args.leftCountry);
-            ini.SetValue("Stan", "LPlayerLicense", args.leftID.ToString());
-            ini.SetValue("Stan", "RPlayerName", args.rightName);
-            ini.SetValue("Stan", "RCountryName", args.rightCountry);
-            ini.SetValue("Stan", "RPlayerLicense", args.rightID.ToString());
+				ini.SetValue("Stan", "LPlayerName", args.leftName);
+	            ini.SetValue("Stan", "LCountryName", args.leftCountry);
+	            ini.SetValue("Stan", "LPlayerLicense", args.leftID.ToString());
+	            ini.SetValue("Stan", "RPlayerName", args.rightName);
+	            ini.SetValue("Stan", "RCountryName", args.rightCountry);
+	            ini.SetValue("Stan", "RPlayerLicense", args.rightID.ToString());
 
-			ini.SetValue("Stan", "CurrentPouleBout", "-1");
-			ini.SetValue("Stan", "FightID", args.boutID.ToString());
-			ini.SetValue("Stan", "FightStatus", "Ready");
-			// For example, bout 7 of a table of 64 shows "7 / 64".
-			ini.SetValue("Stan", "FazaTurnieju", args.sequenceNum + " / " + args.tableSize);
-			ini.SetValue("Stan", "TeamMode", (args.bIsTeam) ? "1" : "0");
-			// With Cyrano, the start prompt is left empty.
-			if (args.bUsingCyrano)
-				ini.SetValue("Stan", "MsgRed", "");
-			else
-				ini.SetValue("Stan", "MsgRed", "Press START FIGHT");
-			ini.SetValue("Stan", "CompID", args.dispIndex.ToString());
-			ini.SetValue("Stan", "Cyrano", (args.bUsingCyrano) ? "1" : "0");
+				ini.SetValue("Stan", "CurrentPouleBout", "-1");
+				ini.SetValue("Stan", "FightID", args.boutID.ToString());
+				ini.SetValue("Stan", "FightStatus", "Ready");
+				// For example, bout 7 of a table of 64 shows "7 / 64".
+				ini.SetValue("Stan", "FazaTurnieju", args.sequenceNum + " / " + args.tableSize);
+				ini.SetValue("Stan", "TeamMode", (args.bIsTeam) ? "1" : "0");
+				// With Cyrano, the start prompt is left empty.
+				if (args.bUsingCyrano)
+					ini.SetValue("Stan", "MsgRed", "");
+				else
+					ini.SetValue("Stan", "MsgRed", "Press START FIGHT");
+				ini.SetValue("Stan", "CompID", args.dispIndex.ToString());
+				ini.SetValue("Stan", "Cyrano", (args.bUsingCyrano) ? "1" : "0");
 
-			ini.Save(filename);
+				ini.Save(filename);
+			}
 
 			// Called directly on this worker thread, so the screen image is cleared only after
 			// aparat.ini is saved.
@@ -320,24 +335,27 @@ namespace DorsaRen
         /// </summary>
         public void ClearNamesAndSetMessage(String msg)
         {
-            IniFile ini = new IniFile();
-            String filename = Path.Combine(MaskPath, "aparat.ini");
-            ini.Load(filename, true);
+            lock (m_iniLock)
+            {
+                IniFile ini = new IniFile();
+                String filename = Path.Combine(MaskPath, "aparat.ini");
+                ini.Load(filename, true);
 
-            ini.SetValue("Stan", "LPlayerName", "");
-            ini.SetValue("Stan", "LCountryName", "");
-            ini.SetValue("Stan", "LPlayerLicense", "");
-            ini.SetValue("Stan", "RPlayerName", "");
-            ini.SetValue("Stan", "RCountryName", "");
-            ini.SetValue("Stan", "RPlayerLicense", "");
+                ini.SetValue("Stan", "LPlayerName", "");
+                ini.SetValue("Stan", "LCountryName", "");
+                ini.SetValue("Stan", "LPlayerLicense", "");
+                ini.SetValue("Stan", "RPlayerName", "");
+                ini.SetValue("Stan", "RCountryName", "");
+                ini.SetValue("Stan", "RPlayerLicense", "");
 
-            ini.SetValue("Stan", "CurrentPouleBout", "-1");
-            ini.SetValue("Stan", "FightID", "");
-            ini.SetValue("Stan", "FightStatus", "");
-            ini.SetValue("Stan", "FazaTurnieju", "");
-            ini.SetValue("Stan", "MsgRed", msg);
+                ini.SetValue("Stan", "CurrentPouleBout", "-1");
+                ini.SetValue("Stan", "FightID", "");
+                ini.SetValue("Stan", "FightStatus", "");
+                ini.SetValue("Stan", "FazaTurnieju", "");
+                ini.SetValue("Stan", "MsgRed", msg);
 
-            ini.Save(filename);
+                ini.Save(filename);
+            }
         }
 
         /// <summary>
@@ -346,41 +364,44 @@ namespace DorsaRen
         /// </summary>
         public void ResetMask()
         {
-            IniFile ini = new IniFile();
-            String filename = Path.Combine(MaskPath, "aparat.ini");
-            ini.Load(filename, true);
-
-            ini.SetValue("Stan", "PisteName", "");
-            ini.SetValue("Stan", "Runda", "1");
-            ini.SetValue("Stan", "Swap", "0");
-            ini.SetValue("Stan", "FightMode", "");
-            ini.SetValue("Stan", "Poule", "-1");
-            ini.SetValue("Stan", "TeamMode", "0");
-
-            ini.SetValue("Stan", "LPlayerName", "");
-            ini.SetValue("Stan", "LCountryName", "");
-            ini.SetValue("Stan", "LPlayerLicense", "");
-            ini.SetValue("Stan", "RPlayerName", "");
-            ini.SetValue("Stan", "RCountryName", "");
-            ini.SetValue("Stan", "RPlayerLicense", "");
-
-            ini.SetValue("Stan", "CurrentPouleBout", "-1");
-            ini.SetValue("Stan", "FightID", "");
-            ini.SetValue("Stan", "FightStatus", "");
-            ini.SetValue("Stan", "FazaTurnieju", "");
-            ini.SetValue("Stan", "MsgRed", "No event assigned to this piste");
-            ini.SetValue("Stan", "CompID", "");
-
-            ini.Save(filename);
-
-            IniFile poolIni = new IniFile();
-            poolIni.SetValue("Poule", "PouleNo", "-1");
-            poolIni.SetValue("Poule", "TireurCount", "0");
-            poolIni.SetValue("Poule", "FightCount", "0");
-            filename = Path.Combine(MaskPath, "aparat.ini.poule.ini");
-            if (!poolIni.Save(filename))
+            lock (m_iniLock)
             {
-                s_log.Warn("Unable to save " + filename);
+                IniFile ini = new IniFile();
+                String filename = Path.Combine(MaskPath, "aparat.ini");
+                ini.Load(filename, true);
+
+                ini.SetValue("Stan", "PisteName", "");
+                ini.SetValue("Stan", "Runda", "1");
+                ini.SetValue("Stan", "Swap", "0");
+                ini.SetValue("Stan", "FightMode", "");
+                ini.SetValue("Stan", "Poule", "-1");
+                ini.SetValue("Stan", "TeamMode", "0");
+
+                ini.SetValue("Stan", "LPlayerName", "");
+                ini.SetValue("Stan", "LCountryName", "");
+                ini.SetValue("Stan", "LPlayerLicense", "");
+                ini.SetValue("Stan", "RPlayerName", "");
+                ini.SetValue("Stan", "RCountryName", "");
+                ini.SetValue("Stan", "RPlayerLicense", "");
+
+                ini.SetValue("Stan", "CurrentPouleBout", "-1");
+                ini.SetValue("Stan", "FightID", "");
+                ini.SetValue("Stan", "FightStatus", "");
+                ini.SetValue("Stan", "FazaTurnieju", "");
+                ini.SetValue("Stan", "MsgRed", "No event assigned to this piste");
+                ini.SetValue("Stan", "CompID", "");
+
+                ini.Save(filename);
+
+                IniFile poolIni = new IniFile();
+                poolIni.SetValue("Poule", "PouleNo", "-1");
+                poolIni.SetValue("Poule", "TireurCount", "0");
+                poolIni.SetValue("Poule", "FightCount", "0");
+                filename = Path.Combine(MaskPath, "aparat.ini.poule.ini");
+                if (!poolIni.Save(filename))
+                {
+                    s_log.Warn("Unable to save " + filename);
+                }
             }
         }
 
@@ -432,15 +453,18 @@ namespace DorsaRen
 			//
 			// Update the aparat.ini file
 			//
-			IniFile ini = new IniFile();
-			filename = Path.Combine(MaskPath, "aparat.ini");
-			ini.Load(filename, true);
+			lock (m_iniLock)
+			{
+				IniFile ini = new IniFile();
+				filename = Path.Combine(MaskPath, "aparat.ini");
+				ini.Load(filename, true);
 
-			ini.SetValue("Stan", "Cyrano", ((bUsingCyrano) ? "1" : "0"));
-            ini.SetValue("Stan", "PisteName", stripNum);
-			ini.SetValue("Stan", "TeamMode", "1");
+				ini.SetValue("Stan", "Cyrano", ((bUsingCyrano) ? "1" : "0"));
+	            ini.SetValue("Stan", "PisteName", stripNum);
+				ini.SetValue("Stan", "TeamMode", "1");
 
-			ini.Save(filename);
+				ini.Save(filename);
+			}
 		}
 
 		/// <summary>

@@ -379,11 +379,11 @@ namespace DorsaRen
 				strScore = strScore.Remove(0,1);
 			dispMsg.RightFencer.Score = strScore.Length == 0 ? 0 : int.Parse(strScore);
 			dispMsg.RightFencer.ScoreState = bDFencer3 ? CyranoScoreState.Victory : bDFencer4 ? CyranoScoreState.Defeat : CyranoScoreState.Undefined;
-			// When the scores are tied and a prefix is present, priority is set from the left
-			// marker: Right when the left score had "V", otherwise Left.
+			// When the scores are tied and a prefix is present, priority goes to the winner: Left
+			// when the left score had "V" or the right one "D", otherwise Right.
 			if ((bDFencer1 || bDFencer2 || bDFencer3 || bDFencer4) && dispMsg.LeftFencer.Score == dispMsg.RightFencer.Score)
 			{
-				dispMsg.Priority = bDFencer1 ? CyranoPriority.Right : CyranoPriority.Left;
+				dispMsg.Priority = (bDFencer1 || bDFencer4) ? CyranoPriority.Left : CyranoPriority.Right;
 			}
 		}
 

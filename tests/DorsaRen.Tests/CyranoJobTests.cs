@@ -472,7 +472,7 @@ namespace DorsaRen.Tests
             TestEnv.NewServer();
             string dir = Path.Combine(Path.GetTempPath(), "DorsaRenMask-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
-            void Write(string status, string more) => File.WriteAllText(Path.Combine(dir, "aparat.ini"),
+            void Write(string status, string more) => TestEnv.WriteInPlace(Path.Combine(dir, "aparat.ini"),
                 "[Stan]\nFightStatus=" + status + "\nTime=02:10\nLPlayerLicense=1001\nRPlayerLicense=1004\n" + more);
             Write("Ready", "");
             string screen = Path.Combine(dir, "aparat.ini.screen.ini");
@@ -482,7 +482,7 @@ namespace DorsaRen.Tests
             MaskFileWatcher.AddOrUpdateDevice(dev);
 
             Thread.Sleep(300);
-            Write("Fight", "LScore=1\nRScore=0\n");
+            Write("Fight", "Time=1:02:10\nLScore=1\nRScore=0\n");   // a clock not as MM:SS reads as 0:00
             Assert.True(TestEnv.WaitFor(() => dev.StatusMessage == Strings.ScoringDevice_Fencing));
             Assert.True(TestEnv.WaitFor(() => File.ReadAllText(screen).Contains("Image=\n")));   // the double-touch image cleared
             Thread.Sleep(300);   // the watcher takes a write only 250 ms after the last one

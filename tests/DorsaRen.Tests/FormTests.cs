@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
@@ -152,7 +153,7 @@ namespace DorsaRen.Tests
             Assert.Equal(dir, dev.MaskPath);
             Assert.True(File.Exists(Path.Combine(dir, "aparat.ini.poule.ini")));   // the chosen pool, written to the Mask
             System.Threading.Thread.Sleep(300);
-            File.WriteAllText(Path.Combine(dir, "aparat.ini"), "[Stan]\nFightStatus=Fight\nLScore=1\nRScore=0\n");
+            TestEnv.WriteInPlace(Path.Combine(dir, "aparat.ini"), "[Stan]\nFightStatus=Fight\nLScore=1\nRScore=0\n");
             Assert.True(TestEnv.WaitFor(() => dev.StatusMessage == Strings.ScoringDevice_Fencing));   // watched since OK
             using (var edit = new EditDeviceForm(dev, state))
                 Assert.Equal(dir, ((TextBox)Field(edit, "txtMaskPath")).Text);
@@ -298,6 +299,80 @@ namespace DorsaRen.Tests
                 }
             }
             Assert.Equal(new object[] { "1", IPAddress.Loopback, 50100 }, new object[] { fd.Strip, fd.Address, fd.Port });
+        }
+
+        /// <summary>
+        /// Broadcasts a message for the strip and returns it as received from the group on veth0, or
+        /// null when nothing came
+        /// </summary>
+        private static CyranoMessage Broadcast(UdpClient group, string strip)
+        {
+            CyranoMulticastBroadcaster.Send(new CyranoMessage(CyranoVersion.Cyrano10, CyranoCommand.Info, strip, "F", 1));
+            try
+            {
+                var from = new IPEndPoint(IPAddress.Any, 0);
+                return CyranoMessage.Parse(Encoding.ASCII.GetString(group.Receive(ref from)), "").Single();
+            }
+            catch (SocketException)
+            {
+                return null;
+            }
+        }
+
+        [Fact]
+        public void BroadcastIsOpenedWhenEnabledAgainAndKeptWhenANewPortFails()
+        {
+            // tests/netns.sh gives the tests a veth0 of their own, where the library's multicast stays
+            NetworkInterface veth = NetworkInterface.GetAllNetworkInterfaces().FirstOrDefault(n => n.Name == "veth0");
+            Assert.True(veth != null, "no veth0: run the tests through tests/netns.sh");
+            IPAddress address = veth.GetIPProperties().UnicastAddresses.Single(a => a.Address.AddressFamily == AddressFamily.InterNetwork).Address;
+            const int port = 50191;
+            var group = new UdpClient();
+            group.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+            group.Client.Bind(new IPEndPoint(IPAddress.Any, port));
+            group.JoinMulticastGroup(CyranoMulticastBroadcaster.kBroadcastAddress, address);
+            group.Client.ReceiveTimeout = 1000;
+            try
+            {
+                // enabled again on the saved adapter and port
+                BroadcastConfigForm.BroadcastEnabled = false;
+                BroadcastConfigForm.BroadcastPort = port;
+                BroadcastConfigForm.BroadcastAdapter = veth.Id;
+                using (var dlg = new BroadcastConfigForm())
+                {
+                    dlg.Show();
+                    ((CheckBox)Field(dlg, "chkEnableBroadcast")).Checked = true;
+                    Assert.Empty(Answering(() => Click(dlg, "butOk_Click")));
+                    Assert.Equal(DialogResult.OK, dlg.DialogResult);
+                }
+                Assert.Equal("1", Broadcast(group, "1")?.StripNum);
+
+                // a port that cannot be opened: the error, and the broadcaster on the saved port
+                using (var dlg = new BroadcastConfigForm())
+                {
+                    dlg.Show();
+                    ((TextBox)Field(dlg, "txtBroadcastPort")).Text = "";
+                    Assert.Equal(new[] { Strings.NewDeviceForm_Error + ": " + Strings.BroadcastConfigForm_An_error_occurred_while_trying_to_change_the_broadcast_port_ },
+                        Answering(() => Click(dlg, "butOk_Click")));
+                    Assert.Equal(DialogResult.None, dlg.DialogResult);
+                }
+                Assert.Equal(port, BroadcastConfigForm.BroadcastPort);
+                Assert.Equal("2", Broadcast(group, "2")?.StripNum);
+
+                // the library opened by the MAC address of the adapter, as its documentation gives it
+                CyranoMulticastBroadcaster.Close();
+                string mac = string.Join("-", veth.GetPhysicalAddress().GetAddressBytes().Select(b => b.ToString("X2")));
+                Assert.True(CyranoMulticastBroadcaster.Open(port, mac));
+                Assert.Equal("3", Broadcast(group, "3")?.StripNum);
+            }
+            finally
+            {
+                CyranoMulticastBroadcaster.Close();
+                BroadcastConfigForm.BroadcastEnabled = false;
+                BroadcastConfigForm.BroadcastPort = CyranoMulticastBroadcaster.kBroadcastPort;
+                BroadcastConfigForm.BroadcastAdapter = "";
+                group.Close();
+            }
         }
     }
 }

@@ -89,6 +89,19 @@ namespace DorsaRen.Tests
         }
 
         /// <summary>
+        /// Writes a Mask file over in place, as the README has it done: padded to one length and not
+        /// truncated first, since the watcher drops a write that comes right after a truncation
+        /// </summary>
+        public static void WriteInPlace(string file, string text)
+        {
+            using (var f = new FileStream(file, FileMode.OpenOrCreate, FileAccess.Write))
+            {
+                byte[] bytes = Encoding.Default.GetBytes(text.PadRight(2000) + "\n");
+                f.Write(bytes, 0, bytes.Length);
+            }
+        }
+
+        /// <summary>
         /// The shared AppState as at a first start: no devices, no tournament, default switches.
         /// </summary>
         public static AppState Reset()

@@ -347,7 +347,7 @@ namespace DorsaRen.LiveScores
                 // The state was already taken from the manager, so the failed payload is not
                 // retried. Only a later post is sent.
                 m_log.Warn("HLRLiveScore Publish WebException: " + webexc.Message);
-                var httpResp = webexc.Response as System.Net.HttpWebResponse;
+                using (var httpResp = webexc.Response as System.Net.HttpWebResponse)
                 if (httpResp != null)
                 {
                     // Missing or bad token? We treat that as a frequent, recoverable error and keep retrying.
