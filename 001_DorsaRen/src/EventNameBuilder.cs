@@ -49,7 +49,7 @@ namespace DorsaRen
                 // "Senior" gives "Div I Men's Foil", not "Div I Senior Men's Foil".
                 if (ev.AgeLimit == "Senior")
                 {
-                    if (!string.IsNullOrEmpty(leveStr) || !string.IsNullOrEmpty(ev.Wheelchair))
+                    if (!string.IsNullOrEmpty(leveStr) || ev.Wheelchair is "Combined" or "A" or "B" or "C")
                     {
                         ageStr = string.Empty;
                     }
@@ -68,19 +68,18 @@ namespace DorsaRen
                 switch (ev.Wheelchair)
                 {
                     case "Combined":
-                        evestr.Append("Parafencing");
+                        evestr.Append("Parafencing ");
                         break;
                     case "A":
-                        evestr.Append("Parafencing (A)");
+                        evestr.Append("Parafencing (A) ");
                         break;
                     case "B":
-                        evestr.Append("Parafencing (B)");
+                        evestr.Append("Parafencing (B) ");
                         break;
                     case "C":
-                        evestr.Append("Parafencing (C)");
+                        evestr.Append("Parafencing (C) ");
                         break;
                 }
-                evestr.Append(" ");
             }
 
             if (ev.EventType == "Team")
