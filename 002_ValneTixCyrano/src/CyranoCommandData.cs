@@ -1,8 +1,5 @@
 namespace ValneTix.Cyrano
 {
-  /// <summary>
-  /// None is value zero and the default; reordering members changes their integers.
-  /// </summary>
   public enum CyranoPriority
   {
     None,

@@ -49,7 +49,7 @@ namespace ValneTix.Cyrano
             // see https://stackoverflow.com/questions/2576424/the-ioctl-command-sio-udp-connreset-what-is-it-exactly-used-for for info about what this little dance is all about
             // Other systems have no such control code (the call throws there), so it is made on Windows only.
             if (Environment.OSVersion.Platform == PlatformID.Win32NT)
-                m_udp.Client.IOControl((IOControlCode)(-1744830452), // SIO_UDP_CONNRESET...have to do this because WPF doesn't know what this Winsock constant is
+                m_udp.Client.IOControl((IOControlCode)(-1744830452), // SIO_UDP_CONNRESET...have to do this because .NET's IOControlCode has no value for this Winsock constant
                         new byte[] { 0, 0, 0, 0 }, null);
 
             // The listener starts before Create returns, so handler callbacks can come in on this

@@ -19,8 +19,7 @@ namespace ValneTix.Cyrano
         public string Name { get; set; }
         public string Country { get; set; }
         /// <summary>
-        /// These fields are nullable, but both constructors give them a value. Null only appears
-        /// when a caller assigns it.
+        /// These fields are nullable; the parser sets NumPCards to null when it is not reported.
         /// </summary>
         public int? Score { get; set; }
         public CyranoScoreState? ScoreState { get; set; }

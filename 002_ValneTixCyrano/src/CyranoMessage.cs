@@ -205,7 +205,7 @@ namespace ValneTix.Cyrano
              * field separator (|). The display server should always reply to any HELLO, DISPLAY, NEXT, PREV, and INFO message 
              * with an ACK or NAK message immediately after receiving the message
             */
-            bool isAckMsg = ( Command == default( CyranoCommand ) || Command == CyranoCommand.Acknowledge || Command == CyranoCommand.NotAcknowledge );
+            bool isShortMsg = ( Command == CyranoCommand.Hello || Command == CyranoCommand.Acknowledge || Command == CyranoCommand.NotAcknowledge );
 
             // compose the string
             StringBuilder builder = new StringBuilder( );
@@ -216,7 +216,7 @@ namespace ValneTix.Cyrano
             // An empty general section is still appended for non-ACK messages, so a DISP with no
             // general fields yields "|EFP1|DISP|1|A|%|" with nothing between the required fields
             // and the section mark.
-            if( !isAckMsg )
+            if( !isShortMsg )
             {
                 builder.Append( general );
             }
@@ -227,7 +227,7 @@ namespace ValneTix.Cyrano
             // When both fencers are empty the fencer sections are left out entirely, so the
             // message has two '%' separated parts instead of four; ParseSingle accepts both
             // lengths.
-            if( !isAckMsg && !string.IsNullOrEmpty( fencers ) )
+            if( !isShortMsg && !string.IsNullOrEmpty( fencers ) )
             {
                 builder.Append( fencers );
             }
@@ -1165,7 +1165,7 @@ namespace ValneTix.Cyrano
                     // the same as not reported.
                     fen.NumPCards = TryParseInt( field, "NumPCards", -1, fromIP );
 
-                    // -1 means -1 dash (not reported)
+                    // -1 means "-" (not reported)
                     if( fen.NumPCards == -1 )
                     {
                         fen.NumPCards = null;

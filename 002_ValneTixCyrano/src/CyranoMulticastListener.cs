@@ -110,15 +110,15 @@ namespace ValneTix.Cyrano
                         if( m_socket.Receive( data ) > 0 )
                         {
                             // clip the message at the first null character
-                            string endMsgStr = Encoding.ASCII.GetString( data );
-                            int cutoffPos = endMsgStr.IndexOf( '\0' );
+                            string msgStr = Encoding.ASCII.GetString( data );
+                            int cutoffPos = msgStr.IndexOf( '\0' );
                             if( cutoffPos > 0 )
                             {
-                                endMsgStr = endMsgStr.Substring( 0, cutoffPos );
+                                msgStr = msgStr.Substring( 0, cutoffPos );
                             }
 
                             // parse the incoming message; note that the message could combine a few small messages together
-                            var cyranoDispMesgs = CyranoMessage.Parse( endMsgStr, "(unknown IP)" );
+                            var cyranoDispMesgs = CyranoMessage.Parse( msgStr, "(unknown IP)" );
 
                             // assume that if you are listening to a specific strip if is the same competition, and you only want to send
                             // back the  strip of interest

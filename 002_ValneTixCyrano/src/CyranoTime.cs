@@ -23,11 +23,11 @@ namespace ValneTix.Cyrano
             {
                 // Only the last two digits are kept, so 150 becomes 50; negative input stays
                 // negative.
-                m_hundreths = hundredths.Value % 100;
+                m_hundredths = hundredths.Value % 100;
             }
             else
             {
-                m_hundreths = null;
+                m_hundredths = null;
             }
         }
 
@@ -38,7 +38,7 @@ namespace ValneTix.Cyrano
         public CyranoTime( CyranoTime origTime )
         {
             m_totalSeconds = origTime.m_totalSeconds;
-            m_hundreths = origTime.m_hundreths;
+            m_hundredths = origTime.m_hundredths;
         }
 
         /// <summary>
@@ -54,7 +54,7 @@ namespace ValneTix.Cyrano
         /// <summary>
         /// Accessor
         /// </summary>
-        public int? Hundredths { get { return m_hundreths; } }
+        public int? Hundredths { get { return m_hundredths; } }
 
         /// <summary>
         /// Accessor
@@ -68,9 +68,9 @@ namespace ValneTix.Cyrano
         public override string ToString()
         {
             string fracStr = "";
-            if( m_hundreths != null )
+            if( m_hundredths != null )
             {
-                fracStr = String.Format( ".{0:00}", m_hundreths.Value );
+                fracStr = String.Format( ".{0:00}", m_hundredths.Value );
             }
 
             // Minutes are not padded and seconds are padded to two digits, as in 3:00 or 0:05.45.
@@ -90,6 +90,6 @@ namespace ValneTix.Cyrano
         /// <summary>
         /// Hundredths of seconds, null if this wasn't specified
         /// </summary>
-        private int? m_hundreths;
+        private int? m_hundredths;
     }
 }
