@@ -1,8 +1,5 @@
 namespace DorsaRen
 {
-    /// <summary>
-    /// Member order sets each numeric value, starting at zero.
-    /// </summary>
     public enum DeviceType
     {
         AbsoluteWSG31,
