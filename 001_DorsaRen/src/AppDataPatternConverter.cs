@@ -17,8 +17,7 @@ namespace DorsaRen
 		/// <param name="state">null, state is not set</param>
 		protected override void Convert(TextWriter writer, object state)
 		{
-			string applicationData = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
-			writer.Write(applicationData);
+			writer.Write(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData));
 		}
 	}
 }

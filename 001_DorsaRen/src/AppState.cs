@@ -181,13 +181,13 @@ namespace DorsaRen
 			XmlNode node;
 
 			node = rootNode.SelectSingleNode("ft:CurTournID", nsMgr);
-			XmlNode node2 = rootNode.SelectSingleNode("ft:CurTournName", nsMgr);
+			XmlNode nameNode = rootNode.SelectSingleNode("ft:CurTournName", nsMgr);
 			// The ID and name are only taken together: a zero or unparsable ID, or an empty name,
 			// leaves both at their defaults.
-			if (node != null && node2 != null)
+			if (node != null && nameNode != null)
 			{
 				long.TryParse(node.InnerText, out long curTournID);
-				string curTournName = node2.InnerText;
+				string curTournName = nameNode.InnerText;
 				if (curTournID != 0 && !string.IsNullOrEmpty(curTournName))
 				{
 					state.m_curTournID = curTournID;
@@ -207,9 +207,9 @@ namespace DorsaRen
 			XmlNodeList nodeList = rootNode.SelectNodes("ft:DeviceList/ft:ScoringDevice", nsMgr);
 			if (nodeList != null)
 			{
-				foreach (XmlNode node3 in nodeList)
+				foreach (XmlNode deviceNode in nodeList)
 				{
-					ScoringDevice device = ScoringDevice.Load(state, node3);
+					ScoringDevice device = ScoringDevice.Load(state, deviceNode);
 					if (device != null)
 						state.Devices.AddDevice(device);
 				}

@@ -91,7 +91,7 @@ namespace DorsaRen
 			cbAdapter.SelectedItem = selectedAdapter;
 
 			m_gridMgr = new GridManager();
-			m_gridMgr.InitialzeGrid(gridForward);
+			m_gridMgr.InitializeGrid(gridForward);
 			gridForward.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
 
 			m_gridMgr.AddTextColumn(GridColumnID.Strip, Properties.Strings.MainForm_Strip);

@@ -18,7 +18,7 @@ namespace DorsaRen
         /// <summary>
         /// Must be called before any Add*Column or CreateRow, which use m_grid.
         /// </summary>
-        public void InitialzeGrid( DataGridView grid )
+        public void InitializeGrid( DataGridView grid )
         {
             m_grid = grid;
             grid.SelectionMode = DataGridViewSelectionMode.CellSelect;
@@ -214,8 +214,7 @@ namespace DorsaRen
                     else
                     {
                         // Assumes a check box value is a bool.
-                        bool val = (bool)cell.Value;
-                        cell.Value = !val;
+                        cell.Value = !(bool)cell.Value;
                     }
                 }
             }

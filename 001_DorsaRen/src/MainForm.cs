@@ -45,7 +45,7 @@ namespace DorsaRen
             FontFixer.FixFonts(this);
 
             m_gridMgr = new GridManager();
-            m_gridMgr.InitialzeGrid(gridDevices);
+            m_gridMgr.InitializeGrid(gridDevices);
             m_gridMgr.RowButtonClicked += new GridManager.RowButtonClickFunc(OnRowButtonClick);
 
             m_gridMgr.AddButtonColumn(GridColumnID.Edit, imageList.Images["Pencil.png"]);
@@ -58,8 +58,7 @@ namespace DorsaRen
             m_gridMgr.AddTextColumn(GridColumnID.WarnError, Strings.MainForm_Warnings_Errors);
             m_gridMgr.AddTextColumn(GridColumnID.FTLive, "Live");
 
-            // These are relative widths. Event/Use, Status and Warnings each get 20, nearly three
-            // times the Strip column's 7.
+            // These are relative widths.
             m_gridMgr.SetColumnFillWeight(GridColumnID.Strip, 7);
             m_gridMgr.SetColumnFillWeight(GridColumnID.IPAddress, 8);
             m_gridMgr.SetColumnFillWeight(GridColumnID.EventUse, 20);
@@ -143,15 +142,14 @@ namespace DorsaRen
 
             try
             {
-                // The Cyrano listener uses port 50100, and the error message reports the same
-                // number. If it fails, the error is logged and shown, and the form stays open
-                // without the listener.
-                CyranoConnection.Create(m_appState.Devices, 50100);
+                // If the listener fails, the error is logged and shown, and the form stays open
+                // without it.
+                CyranoConnection.Create(m_appState.Devices, CyranoConnection.kCyranoPort);
             }
             catch (Exception ex)
             {
                 s_log.Error("Error listening on Cyrano port: " + ex.Message);
-                MessageBox.Show(string.Format(Strings.MainForm_CyranoError, 50100),
+                MessageBox.Show(string.Format(Strings.MainForm_CyranoError, CyranoConnection.kCyranoPort),
                     Strings.MainForm_Error, MessageBoxButtons.OK);
             }
 
@@ -249,13 +247,13 @@ namespace DorsaRen
             // Views are tiled in 320 x 240 cells, filled column by column. For example, a 1920 x
             // 1040 working area gives 6 columns of 4 rows, so device n goes to column n / 4, row n
             // % 4. Devices past the 24th are not moved.
-            int maxHeight = totalHeight / vHeight;
-            int maxWidth = totalWidth / vWidth;
+            int maxRows = totalHeight / vHeight;
+            int maxCols = totalWidth / vWidth;
 
             int devnum = 0;
-            for (int col = 0; col < maxWidth; col++)
+            for (int col = 0; col < maxCols; col++)
             {
-                for (int row = 0; row < maxHeight; row++)
+                for (int row = 0; row < maxRows; row++)
                 {
                     // Past the end of the list this yields null, so the remaining cells are
                     // skipped.
@@ -721,13 +719,13 @@ namespace DorsaRen
             // We were able to successfuly read the file, now replace the existing list.
             if (loaded.Any())
             {
-                List<ScoringDevice> legacy = new List<ScoringDevice>();
+                List<ScoringDevice> oldDevices = new List<ScoringDevice>();
 
                 // Shut down communication before we delete the device records,
                 // otherwise we end up in a bad state.
                 foreach (ScoringDevice dev in m_appState.Devices)
                 {
-                    legacy.Add(dev);
+                    oldDevices.Add(dev);
                     try
                     {
                         dev.Shutdown();
@@ -738,9 +736,9 @@ namespace DorsaRen
                     }
                 }
 
-                foreach (var dev2 in legacy)
+                foreach (var oldDev in oldDevices)
                 {
-                    m_appState.Devices.RemoveDevice(dev2);
+                    m_appState.Devices.RemoveDevice(oldDev);
                 }
 
                 foreach (ScoringDevice dev in loaded)
@@ -883,20 +881,20 @@ namespace DorsaRen
                     bNew = true;
                 }
 
-                string tourn;
+                string eventUse;
                 // An EventID of 0 means the device has no event assignment.
                 if (dev.EventID != 0)
                 {
-                    tourn = dev.EventName + " / " + dev.UseDescription;
+                    eventUse = dev.EventName + " / " + dev.UseDescription;
                 }
                 else
                 {
-                    tourn = Strings.MainForm_Unassigned;
+                    eventUse = Strings.MainForm_Unassigned;
                 }
 
                 m_gridMgr.SetCellValue(row, GridColumnID.Strip, dev.StripNumber);
                 m_gridMgr.SetCellValue(row, GridColumnID.IPAddress, dev.Address.ToString());
-                m_gridMgr.SetCellValue(row, GridColumnID.EventUse, tourn);
+                m_gridMgr.SetCellValue(row, GridColumnID.EventUse, eventUse);
                 m_gridMgr.SetCellValue(row, GridColumnID.Status, dev.StatusMessage);
 
                 // The Warnings/Errors column shows one message: an error (coral) wins over a
