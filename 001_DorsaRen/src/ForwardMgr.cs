@@ -154,8 +154,7 @@ namespace DorsaRen
 
                         // The constructor parses address and port, so one bad value aborts the
                         // whole load. It does not open the forwarder.
-                        ForwardData data = new ForwardData( strip, addr, port, note );
-                        newList.Add( data );
+                        newList.Add( new ForwardData( strip, addr, port, note ) );
                     }
                 }
             }

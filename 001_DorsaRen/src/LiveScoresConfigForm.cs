@@ -170,6 +170,6 @@ namespace DorsaRen
         private System.Windows.Forms.Button butCancel;
         private System.Windows.Forms.Panel panelToken;
         private System.Windows.Forms.CheckBox chkSendNoEvent;
-        private ILog s_log = LogManager.GetLogger(typeof(LiveScoresConfigForm));
+        private static readonly ILog s_log = LogManager.GetLogger(typeof(LiveScoresConfigForm));
     }
 }

@@ -35,7 +35,7 @@ namespace DorsaRen {
             set;
         }
 
-        public bool HasSignficantChange(IniFile newIni) {
+        public bool HasSignificantChange(IniFile newIni) {
             // The first file read is always treated as significant and becomes the baseline.
             if (m_lastIni == null) { // First time
                 m_lastIni = newIni;
@@ -127,7 +127,7 @@ namespace DorsaRen {
             // FileSystemWatcher often raises several Changed events for one save, so events within
             // 250 ms of the last processed write time are dropped. Only a write time more than 250
             // ms newer than LastUpdate gets the file re-read.
-            if ((lastWrite - state.LastUpdate).TotalMilliseconds > 250) { // Non serial match end msg received
+            if ((lastWrite - state.LastUpdate).TotalMilliseconds > 250) {
                 state.LastUpdate = lastWrite;
                 var ini = new IniFile();
                 // A file gone or unreadable by the time the event is handled is skipped: the
@@ -139,7 +139,7 @@ namespace DorsaRen {
                     s_log.Error($"Error reading {eventArgs.FullPath}", ex);
                     return;
                 }
-                if (state.HasSignficantChange(ini)) {
+                if (state.HasSignificantChange(ini)) {
                     s_log.DebugFormat("File {0} for strip {1} changed", eventArgs.FullPath, state.Device.StripNumber);
                     var cyMsg = INIToCyrano(ini, state.Device);
                     if (cyMsg != null) {
@@ -157,7 +157,7 @@ namespace DorsaRen {
                                 int winnerScore;
                                 long loserID;
                                 int loserScore;
-                                // Anything other than Winner on the left, including a tie marked
+                                // Anything other than Victory on the left, including a tie marked
                                 // on the right, makes the right fencer the winner.
                                 if (cyMsg.LeftFencer.ScoreState == CyranoScoreState.Victory) {
                                     winnerID = cyMsg.LeftFencer.ID;
@@ -171,17 +171,17 @@ namespace DorsaRen {
                                     loserID = cyMsg.LeftFencer.ID;
                                     loserScore = (int)cyMsg.LeftFencer.Score;
                                 }
-                                // FightID is passed as the event id, and a missing or non-numeric
+                                // FightID is passed as the bout id, and a missing or non-numeric
                                 // value gives 0.
-                                long eventID = ParseLongWithDefault(ini.GetValue("Stan", "FightID"), 0);
+                                long boutID = ParseLongWithDefault(ini.GetValue("Stan", "FightID"), 0);
                                 string fightMode = ini.GetValue("Stan", "FightMode").ToLower();
                                 if (fightMode == "poule") {
-                                    ServiceClient.SetPoolBoutScores(eventID, winnerID, loserID, winnerScore, loserScore);
+                                    ServiceClient.SetPoolBoutScores(boutID, winnerID, loserID, winnerScore, loserScore);
                                 }
-                                else if (fightMode == "tableau" && ServiceClient.SetElimBoutScores(eventID, winnerID, loserID, winnerScore, loserScore)) {
+                                else if (fightMode == "tableau" && ServiceClient.SetElimBoutScores(boutID, winnerID, loserID, winnerScore, loserScore)) {
                                     // Get next fencers ID
                                     if (state.Device.IsTeamEvent) {
-                                        state.Device.SetEncounterScoresFromMask(eventID);
+                                        state.Device.SetEncounterScoresFromMask(boutID);
                                     }
                                     state.Device.SendNextDEBoutToMask(state.Device.DispIndex);
                                 }

@@ -61,10 +61,10 @@ namespace DorsaRen
 
             // Competitor IDs in the order of p.Competitors. A fencer's 1-based position here is
             // the number written as LLp/RLp.
-            List<long> dispIDList = new List<long>();
+            List<long> competitorIDs = new List<long>();
             foreach (ValneTix.Api.v1.PoolCompetitor c in p.Competitors)
             {
-                dispIDList.Add(c.ID);
+                competitorIDs.Add(c.ID);
             }
 
             //
@@ -74,29 +74,29 @@ namespace DorsaRen
             poolIni.SetValue("Poule", "PouleNo", p.PoolNum.ToString());
             poolIni.SetValue("Poule", "TireurCount", p.Competitors.Length.ToString());
             poolIni.SetValue("Poule", "FightCount", bouts.Count().ToString());
-            ValneTix.Api.v1.PoolBout pb = null;
+            ValneTix.Api.v1.PoolBout firstBout = null;
             foreach (ValneTix.Api.v1.PoolBout b in bouts)
             {
                 // Keeps the first bout in enumeration order. It is preloaded as the current bout
                 // further down.
-                if (pb == null) pb = b;
+                if (firstBout == null) firstBout = b;
                 // Two-digit bout prefix for the key names. For example, sequence 3 gives
                 // "03FightID" and sequence 12 gives "12FightID".
-                String secNum = String.Format("{0:00}", b.SequenceNum);
-                poolIni.SetValue("Poule", secNum + "FightID", b.BoutID.ToString());
-                poolIni.SetValue("Poule", secNum + "LPlayerName", b.LeftFencer.Name);
-                poolIni.SetValue("Poule", secNum + "LPlayerLicense", b.LeftFencer.CompetitorID.ToString());
-                poolIni.SetValue("Poule", secNum + "LCountryName", b.LeftFencer.CountryAbbr);
-                poolIni.SetValue("Poule", secNum + "LScore", b.LeftScore);
+                String seqNum = String.Format("{0:00}", b.SequenceNum);
+                poolIni.SetValue("Poule", seqNum + "FightID", b.BoutID.ToString());
+                poolIni.SetValue("Poule", seqNum + "LPlayerName", b.LeftFencer.Name);
+                poolIni.SetValue("Poule", seqNum + "LPlayerLicense", b.LeftFencer.CompetitorID.ToString());
+                poolIni.SetValue("Poule", seqNum + "LCountryName", b.LeftFencer.CountryAbbr);
+                poolIni.SetValue("Poule", seqNum + "LScore", b.LeftScore);
                 // IndexOf returns -1 for a fencer not in the competitor list, so such a fencer is
                 // written as position 0.
-                poolIni.SetValue("Poule", secNum + "LLp", (dispIDList.IndexOf(b.LeftFencer.CompetitorID) + 1).ToString());
+                poolIni.SetValue("Poule", seqNum + "LLp", (competitorIDs.IndexOf(b.LeftFencer.CompetitorID) + 1).ToString());
 
-                poolIni.SetValue("Poule", secNum + "RPlayerName", b.RightFencer.Name);
-                poolIni.SetValue("Poule", secNum + "RPlayerLicense", b.RightFencer.CompetitorID.ToString());
-                poolIni.SetValue("Poule", secNum + "RCountryName", b.RightFencer.CountryAbbr);
-                poolIni.SetValue("Poule", secNum + "RScore", b.RightScore);
-                poolIni.SetValue("Poule", secNum + "RLp", (dispIDList.IndexOf(b.RightFencer.CompetitorID) + 1).ToString());
+                poolIni.SetValue("Poule", seqNum + "RPlayerName", b.RightFencer.Name);
+                poolIni.SetValue("Poule", seqNum + "RPlayerLicense", b.RightFencer.CompetitorID.ToString());
+                poolIni.SetValue("Poule", seqNum + "RCountryName", b.RightFencer.CountryAbbr);
+                poolIni.SetValue("Poule", seqNum + "RScore", b.RightScore);
+                poolIni.SetValue("Poule", seqNum + "RLp", (competitorIDs.IndexOf(b.RightFencer.CompetitorID) + 1).ToString());
             }
             String filename = Path.Combine(MaskPath, "aparat.ini.poule.ini");
             if (!poolIni.Save(filename))
@@ -130,18 +130,18 @@ namespace DorsaRen
 
             // Only without Cyrano is the first bout put on screen directly. With Cyrano, the
             // operator is told to press NEXT on the scoring machine instead.
-            if (pb != null && !bUsingCyrano)
+            if (firstBout != null && !bUsingCyrano)
             {
-                mainIni.SetValue("Stan", "LPlayerName", pb.LeftFencer.Name);
-                mainIni.SetValue("Stan", "LCountryName", pb.LeftFencer.CountryAbbr);
-                mainIni.SetValue("Stan", "LPlayerLicense", pb.LeftFencer.CompetitorID.ToString());
-                mainIni.SetValue("Stan", "RPlayerName", pb.RightFencer.Name);
-                mainIni.SetValue("Stan", "RCountryName", pb.RightFencer.CountryAbbr);
-                mainIni.SetValue("Stan", "RPlayerLicense", pb.RightFencer.CompetitorID.ToString());
+                mainIni.SetValue("Stan", "LPlayerName", firstBout.LeftFencer.Name);
+                mainIni.SetValue("Stan", "LCountryName", firstBout.LeftFencer.CountryAbbr);
+                mainIni.SetValue("Stan", "LPlayerLicense", firstBout.LeftFencer.CompetitorID.ToString());
+                mainIni.SetValue("Stan", "RPlayerName", firstBout.RightFencer.Name);
+                mainIni.SetValue("Stan", "RCountryName", firstBout.RightFencer.CountryAbbr);
+                mainIni.SetValue("Stan", "RPlayerLicense", firstBout.RightFencer.CompetitorID.ToString());
                 mainIni.SetValue("Stan", "CurrentPouleBout", "1");
-                mainIni.SetValue("Stan", "FightID", pb.BoutID.ToString());
+                mainIni.SetValue("Stan", "FightID", firstBout.BoutID.ToString());
                 mainIni.SetValue("Stan", "FightStatus", "Ready");
-                mainIni.SetValue("Stan", "MsgRed", String.Format("Poule {0} Bout {1} - Press START FIGHT", p.PoolNum, pb.SequenceNum));
+                mainIni.SetValue("Stan", "MsgRed", String.Format("Poule {0} Bout {1} - Press START FIGHT", p.PoolNum, firstBout.SequenceNum));
             }
             else if (bUsingCyrano)
                 mainIni.SetValue("Stan", "MsgRed", "Press NEXT on scoring machine to start poule #"

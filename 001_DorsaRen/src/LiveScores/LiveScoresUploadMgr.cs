@@ -30,7 +30,7 @@ namespace DorsaRen.LiveScores
         LiveScoresUploaderThread m_uploadThread;
 
         // Debug log instance
-        private log4net.ILog s_log = log4net.LogManager.GetLogger(typeof(LiveScoresUploadMgr));
+        private static readonly log4net.ILog s_log = log4net.LogManager.GetLogger(typeof(LiveScoresUploadMgr));
 
         /// <summary>
         /// Starts the upload thread at once. Each manager owns one thread, so Shutdown must be
@@ -127,14 +127,14 @@ namespace DorsaRen.LiveScores
                 }
             }
 
-            HLRLiveStrips tmp = new HLRLiveStrips(appState.CurTournGuid, appState.CurTournAuth, string.Join(",", strips));
-            s_log.InfoFormat("Posting strips for tournament {0}: {1}", appState.CurTournGuid, tmp.LiveStrips);
+            HLRLiveStrips stripState = new HLRLiveStrips(appState.CurTournGuid, appState.CurTournAuth, string.Join(",", strips));
+            s_log.InfoFormat("Posting strips for tournament {0}: {1}", appState.CurTournGuid, stripState.LiveStrips);
 
             // Only the reference swap is locked. The payload is built outside the lock, so the
             // lock is held only briefly.
             lock (m_lockObj)
             {
-                m_curStripState = tmp;
+                m_curStripState = stripState;
             }
         }
 
@@ -172,11 +172,11 @@ namespace DorsaRen.LiveScores
                 return;
             }
 
-            HLRLiveScore tmp = new HLRLiveScore(appState.CurTournGuid, appState.CurTournAuth, liveStripNum,
+            HLRLiveScore scoreState = new HLRLiveScore(appState.CurTournGuid, appState.CurTournAuth, liveStripNum,
                 msg.Stopwatch.TotalSeconds, msg.EncounterNum);
-            SetFencerData(tmp.Left, msg.LeftFencer,
+            SetFencerData(scoreState.Left, msg.LeftFencer,
                 (msg.Priority.HasValue && msg.Priority.Value == ValneTix.Cyrano.CyranoPriority.Left));
-            SetFencerData(tmp.Right, msg.RightFencer,
+            SetFencerData(scoreState.Right, msg.RightFencer,
                 (msg.Priority.HasValue && msg.Priority.Value == ValneTix.Cyrano.CyranoPriority.Right));
 
             // Remove country code for NCAA
@@ -186,13 +186,13 @@ namespace DorsaRen.LiveScores
                 // see them empty too.
                 msg.LeftFencer.Country = "";
                 msg.RightFencer.Country = "";
-                tmp.Left.Country = "";
-                tmp.Right.Country = "";
+                scoreState.Left.Country = "";
+                scoreState.Right.Country = "";
             }
 
             lock (m_lockObj)
             {
-                m_curScoreState = tmp;
+                m_curScoreState = scoreState;
             }
         }
 
