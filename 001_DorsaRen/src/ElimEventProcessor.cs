@@ -84,13 +84,12 @@ namespace DorsaRen
             {
                 try
                 {
-                    bool smartNext = m_device.SmartNext;
                     // Find the next bout with a strip match, a start time assigned,
                     // no score recorded yet, and a start time. Note that if there a
                     // deferred bouts, we find those after all non-deferred bouts.
                     //
                     var nextBouts = ServiceClient.GetUnfencedElimBouts(
-                        m_device.EventID, smartNext, AppState.Instance.CurTournID)
+                        m_device.EventID, m_device.SmartNext, AppState.Instance.CurTournID)
                         .Where(b => !String.IsNullOrWhiteSpace(b.StartTime) &&
                                     String.Compare(b.Strip, m_device.StripNumber,
                                         StringComparison.OrdinalIgnoreCase) == 0)
@@ -151,10 +150,10 @@ namespace DorsaRen
 
                     // A team match cannot start until the first encounter has both fencers
                     // assigned. A zero ID means the order has not been set yet.
-                    TeamEncounter attrib = match.Encounters.FirstOrDefault();
+                    TeamEncounter firstEnc = match.Encounters.FirstOrDefault();
 
-                    if ((attrib == null) || (attrib.FencerIDLeft == 0)
-                                         || (attrib.FencerIDRight == 0))
+                    if ((firstEnc == null) || (firstEnc.FencerIDLeft == 0)
+                                         || (firstEnc.FencerIDRight == 0))
                     {
                         m_device.ErrorMessage = Properties.Strings.Error_FencerOrderNotSet;
                         m_device.CurBout.Clear();
@@ -448,20 +447,20 @@ namespace DorsaRen
             }
 
             // Prepare data fields for call to service
-            long scoreLeft, scoreRight;
-            int leftYCards;
-            int rightYCards;
+            long winnerID, loserID;
+            int winnerScore;
+            int loserScore;
 
             // A false result from ProcessScores ends the bout without sending anything to the
             // service.
-            if (!ProcessScores(endMsg, out scoreLeft, out scoreRight,
-                               out leftYCards, out rightYCards))
+            if (!ProcessScores(endMsg, out winnerID, out loserID,
+                               out winnerScore, out loserScore))
             {
                 return false;
             }
 
             bool bRet = ServiceClient.SetElimBoutScores(bout.BoutID,
-                scoreLeft, scoreRight, leftYCards, rightYCards);
+                winnerID, loserID, winnerScore, loserScore);
 
             if (bRet)
             {
@@ -533,7 +532,7 @@ namespace DorsaRen
         /// and cards start from zero, except in team matches, which carry over the running score.
         /// </summary>
         private void PopulateDispMessage(
-            ElimBout bout, TeamMatch match, int nextEncNum, CyranoMessage dispMsg)
+            ElimBout bout, TeamMatch match, int encNum, CyranoMessage dispMsg)
         {
             // NOTE: This method is only called for the first display of 
             // a bout. After that, Cyrano keeps the info current
@@ -572,7 +571,7 @@ namespace DorsaRen
             if (match == null)
             {
                 // For individual bout, always first time in team match - Note that for 
-                // a purly individual bout, nextEncNum always passed in as 1
+                // a purly individual bout, encNum always passed in as 1
                 dispMsg.EncounterNum = 1;
                 dispMsg.IsTeam = false;
 
@@ -602,12 +601,12 @@ namespace DorsaRen
             {
                 // Support backwards com. (i.e. 1.2 TMs that didn't interact with strip Mgr
                 // would result in CurBout.EncounterNumber being 0)
-                int safeEncNum = Math.Min(Math.Max(0, nextEncNum - 1), match.Encounters.Length - 1);
+                int safeEncNum = Math.Min(Math.Max(0, encNum - 1), match.Encounters.Length - 1);
                 TeamEncounter encounter = match.Encounters[safeEncNum];
 
                 // Sends the unclamped number so that the machine's EncounterNum matches
                 // CurBout.TeamEncounterNum.
-                dispMsg.EncounterNum = nextEncNum;
+                dispMsg.EncounterNum = encNum;
                 dispMsg.IsTeam = true;
 
                 dispMsg.LeftFencer.ID = encounter.FencerIDLeft;

@@ -31,13 +31,13 @@ namespace DorsaRen
             // Each part that is present is followed by one space. For example, RatingLevel
             // "DivIA", AgeLimit "Junior", GenderMix "Mens" and Weapon "Foil" give "Div I-A Junior
             // Men's Foil".
-            StringBuilder evestr = new StringBuilder(64);
+            StringBuilder nameBuilder = new StringBuilder(64);
 
-            string leveStr = BuildLevelName(ev.RatingLevel);
-            if (leveStr.Length > 0)
+            string levelStr = BuildLevelName(ev.RatingLevel);
+            if (levelStr.Length > 0)
             {
-                evestr.Append(leveStr);
-                evestr.Append(" ");
+                nameBuilder.Append(levelStr);
+                nameBuilder.Append(" ");
             }
 
             string ageStr = "";
@@ -49,7 +49,7 @@ namespace DorsaRen
                 // "Senior" gives "Div I Men's Foil", not "Div I Senior Men's Foil".
                 if (ev.AgeLimit == "Senior")
                 {
-                    if (!string.IsNullOrEmpty(leveStr) || ev.Wheelchair is "Combined" or "A" or "B" or "C")
+                    if (!string.IsNullOrEmpty(levelStr) || ev.Wheelchair is "Combined" or "A" or "B" or "C")
                     {
                         ageStr = string.Empty;
                     }
@@ -58,8 +58,8 @@ namespace DorsaRen
 
             if (ageStr.Length > 0)
             {
-                evestr.Append(ageStr);
-                evestr.Append(" ");
+                nameBuilder.Append(ageStr);
+                nameBuilder.Append(" ");
             }
 
             if (!string.IsNullOrEmpty(ev.Wheelchair))
@@ -68,38 +68,38 @@ namespace DorsaRen
                 switch (ev.Wheelchair)
                 {
                     case "Combined":
-                        evestr.Append("Parafencing ");
+                        nameBuilder.Append("Parafencing ");
                         break;
                     case "A":
-                        evestr.Append("Parafencing (A) ");
+                        nameBuilder.Append("Parafencing (A) ");
                         break;
                     case "B":
-                        evestr.Append("Parafencing (B) ");
+                        nameBuilder.Append("Parafencing (B) ");
                         break;
                     case "C":
-                        evestr.Append("Parafencing (C) ");
+                        nameBuilder.Append("Parafencing (C) ");
                         break;
                 }
             }
 
             if (ev.EventType == "Team")
             {
-                evestr.Append("Team ");
+                nameBuilder.Append("Team ");
             }
 
-            evestr.Append(BuildGenderName(ev.GenderMix));
-            evestr.Append(" ");
+            nameBuilder.Append(BuildGenderName(ev.GenderMix));
+            nameBuilder.Append(" ");
             // A "SixWeapon" team type replaces the weapon with "3-Weapon".
             if (ev.TeamType == "SixWeapon")
             {
-                evestr.Append("3-Weapon");
+                nameBuilder.Append("3-Weapon");
             }
             else
             {
-                evestr.Append(ev.Weapon);
+                nameBuilder.Append(ev.Weapon);
             }
 
-            return evestr.ToString();
+            return nameBuilder.ToString();
         }
 
         #endregion
@@ -126,12 +126,12 @@ namespace DorsaRen
         /// <summary>
         /// Create a string based on the encoded rating level
         /// </summary>
-        /// <param name="lev">encoded rating level (e.g. EAndUnder, DivIA)</param>
+        /// <param name="level">encoded rating level (e.g. EAndUnder, DivIA)</param>
         /// <returns>A more friendly string (e.g. E &amp; Under, Div I-A)</returns>
-        static string BuildLevelName(string lev)
+        static string BuildLevelName(string level)
         {
             // An unknown code gives an empty string, so the caller leaves the level out.
-            switch (lev)
+            switch (level)
             {
                 case "Unrated": return "Unrated";
                 case "EAndUnder": return "E & Under";

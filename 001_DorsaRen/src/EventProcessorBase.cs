@@ -247,7 +247,7 @@ namespace DorsaRen
 				response.RightFencer.Score = encounter.ScoreRight;
 			}
 
-			// Update the stripboutinfo
+			// Update CurBout
 			m_device.CurBout.NameLeft = response.LeftFencer.Name;
 			m_device.CurBout.FencerIDLeft = response.LeftFencer.ID;
 			m_device.CurBout.FencerFIEIDLeft = response.LeftFencer.FIEID;

@@ -26,22 +26,22 @@ namespace DorsaRen
 
 				// Cyrano sequence numbers start at 1 and array indexes at 0. A message number of 0
 				// falls back to the device's current bout; for example, sequence 3 gives index 2.
-				int boutSeqNum = (nextMsg.SequenceNum != 0) ? nextMsg.SequenceNum - 1 : m_device.CurBout.SequenceNum - 1;
+				int boutIdx = (nextMsg.SequenceNum != 0) ? nextMsg.SequenceNum - 1 : m_device.CurBout.SequenceNum - 1;
 
 				PoolBout nextBout;
 				// An index of -1 means no bout has been sent yet, so the first bout is sent and
 				// false is returned to signal that more bouts follow.
-				if (boutSeqNum == -1)
+				if (boutIdx == -1)
 				{
 					nextBout = boutArr[0];
 					bRes = false;
 				}
-				else if (boutSeqNum == boutArr.Length - 1)
+				else if (boutIdx == boutArr.Length - 1)
 				{
 					// At the last bout, a VSM device receives that bout again. Other devices are
 					// cleared and get no display data.
 					if (m_device.DeviceType == DeviceType.VSM)
-						nextBout = boutArr[boutSeqNum];
+						nextBout = boutArr[boutIdx];
 					else
 					{
 						nextBout = null;	// No more bouts
@@ -52,7 +52,7 @@ namespace DorsaRen
 				{
 					// An index beyond the array length throws here, since only -1 and the last
 					// index are handled above.
-					nextBout = boutArr[boutSeqNum + 1];
+					nextBout = boutArr[boutIdx + 1];
 					bRes = false;
 				}
 
@@ -217,13 +217,13 @@ namespace DorsaRen
 				return false;
 			}
 
-			long leftScore, rightScore;
-			int leftIndicator, rightIndicator;
-			if (!ProcessScores(endMsg, out leftScore, out rightScore, out leftIndicator, out rightIndicator))
+			long winnerID, loserID;
+			int winnerScore, loserScore;
+			if (!ProcessScores(endMsg, out winnerID, out loserID, out winnerScore, out loserScore))
 			{
 				return false;
 			}
-			return ServiceClient.SetPoolBoutScores(curBout.BoutID, leftScore, rightScore, leftIndicator, rightIndicator);
+			return ServiceClient.SetPoolBoutScores(curBout.BoutID, winnerID, loserID, winnerScore, loserScore);
 		}
 
 		public bool OnEndTeamBout(CyranoMessage endMsg)
@@ -295,15 +295,15 @@ namespace DorsaRen
 				return true;
 
 			// Send team points
-			int leftIndicator;
-			int rightIndicator;
-			long leftPoints;
-			long rightPoints;
-			if (!ProcessScores(endMsg, out leftPoints, out rightPoints, out leftIndicator, out rightIndicator))
+			int winnerScore;
+			int loserScore;
+			long winnerID;
+			long loserID;
+			if (!ProcessScores(endMsg, out winnerID, out loserID, out winnerScore, out loserScore))
 			{
 				return false;
 			}
-			return ServiceClient.SetPoolBoutScores(m_device.CurBout.ID, leftPoints, rightPoints, leftIndicator, rightIndicator);
+			return ServiceClient.SetPoolBoutScores(m_device.CurBout.ID, winnerID, loserID, winnerScore, loserScore);
 		}
 
 		private void SaveBoutInfo(PoolBout newBout)
@@ -365,32 +365,32 @@ namespace DorsaRen
 			dispMsg.RefereeCountry = newBout.Referee1Country;
 			
 			// Prefix to indicate WDX state.  Strip off to set score state to WDX and score to WDX's original value.
-			bool bDFencer1 = newBout.LeftScore.StartsWith("V", StringComparison.Ordinal);
-			bool bDFencer2 = newBout.LeftScore.StartsWith("D", StringComparison.Ordinal);
+			bool bLeftVictory = newBout.LeftScore.StartsWith("V", StringComparison.Ordinal);
+			bool bLeftDefeat = newBout.LeftScore.StartsWith("D", StringComparison.Ordinal);
 			string strScore = newBout.LeftScore;
-			if (bDFencer1 || bDFencer2)
+			if (bLeftVictory || bLeftDefeat)
 				strScore = strScore.Remove(0,1);
 			dispMsg.LeftFencer.Score = strScore.Length == 0 ? 0 : int.Parse(strScore);
-			dispMsg.LeftFencer.ScoreState = bDFencer1 ? CyranoScoreState.Victory : bDFencer2 ? CyranoScoreState.Defeat : CyranoScoreState.Undefined;
-			bool bDFencer3 = newBout.RightScore.StartsWith("V", StringComparison.Ordinal);
-			bool bDFencer4 = newBout.RightScore.StartsWith("D", StringComparison.Ordinal);
+			dispMsg.LeftFencer.ScoreState = bLeftVictory ? CyranoScoreState.Victory : bLeftDefeat ? CyranoScoreState.Defeat : CyranoScoreState.Undefined;
+			bool bRightVictory = newBout.RightScore.StartsWith("V", StringComparison.Ordinal);
+			bool bRightDefeat = newBout.RightScore.StartsWith("D", StringComparison.Ordinal);
 			strScore = newBout.RightScore;
-			if (bDFencer3 || bDFencer4)
+			if (bRightVictory || bRightDefeat)
 				strScore = strScore.Remove(0,1);
 			dispMsg.RightFencer.Score = strScore.Length == 0 ? 0 : int.Parse(strScore);
-			dispMsg.RightFencer.ScoreState = bDFencer3 ? CyranoScoreState.Victory : bDFencer4 ? CyranoScoreState.Defeat : CyranoScoreState.Undefined;
+			dispMsg.RightFencer.ScoreState = bRightVictory ? CyranoScoreState.Victory : bRightDefeat ? CyranoScoreState.Defeat : CyranoScoreState.Undefined;
 			// When the scores are tied and a prefix is present, priority goes to the winner: Left
 			// when the left score had "V" or the right one "D", otherwise Right.
-			if ((bDFencer1 || bDFencer2 || bDFencer3 || bDFencer4) && dispMsg.LeftFencer.Score == dispMsg.RightFencer.Score)
+			if ((bLeftVictory || bLeftDefeat || bRightVictory || bRightDefeat) && dispMsg.LeftFencer.Score == dispMsg.RightFencer.Score)
 			{
-				dispMsg.Priority = (bDFencer1 || bDFencer4) ? CyranoPriority.Left : CyranoPriority.Right;
+				dispMsg.Priority = (bLeftVictory || bRightDefeat) ? CyranoPriority.Left : CyranoPriority.Right;
 			}
 		}
 
-		private void PopulateTeamMatchDispMessage(TeamMatch match, int nextEncNum, CyranoMessage dispMsg)
+		private void PopulateTeamMatchDispMessage(TeamMatch match, int encNum, CyranoMessage dispMsg)
 		{
 			dispMsg.IsTeam = true;
-			dispMsg.EncounterNum = nextEncNum;
+			dispMsg.EncounterNum = encNum;
 			dispMsg.RoundNum = Math.Max(1, m_device.EventRoundNum);
 			dispMsg.PoolTableNum = (m_device.DeviceType == DeviceType.AllstarFMA21 ? "" : "P") + m_device.CurBout.PoolNum.ToString();
 			dispMsg.SequenceNum = 1;
@@ -401,7 +401,7 @@ namespace DorsaRen
 			dispMsg.RefereeCountry = null;
 			dispMsg.StartTime = null;
 
-			int encIdx = nextEncNum - 1;
+			int encIdx = encNum - 1;
 			encIdx = Math.Min(Math.Max(0, encIdx), match.Encounters.Length - 1);
 			TeamEncounter encounter = match.Encounters[encIdx];
 			dispMsg.LeftFencer.ID = encounter.FencerIDLeft;

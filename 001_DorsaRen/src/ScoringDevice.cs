@@ -287,7 +287,7 @@ namespace DorsaRen
             }
             else if (CurBout.ID != 0)
             {
-                bOk = m_elimProc.OnEndBout(inMsg, out bool bBoutEnded);
+                bOk = m_elimProc.OnEndBout(inMsg, out _);
             }
 
             return new CyranoMessage(inMsg.Version, bOk ? CyranoCommand.Acknowledge : CyranoCommand.NotAcknowledge, StripNumber, EventWeapon, EventID);
@@ -315,7 +315,7 @@ namespace DorsaRen
             bool bRight = inMsg.RightFencer.IntroReserve == "R" && lastInfo?.RightFencer.IntroReserve != "R";
             if (!bLeft && !bRight)
                 return null;
-            EventProcessorBase proc = (CurBout.PoolID != 0) ? (EventProcessorBase)m_poolProc : m_elimProc;
+            EventProcessorBase proc = (CurBout.PoolID != 0) ? m_poolProc : m_elimProc;
             return Outgoing(proc.OnInsertReserve(inMsg, bLeft));
         }
 
