@@ -16,11 +16,11 @@ namespace DorsaRen
 	{
 		/// <summary>
 		/// One entry per IPv4 address, so an adapter with two IPv4 addresses appears twice with the
-		/// same MacID. ToString is the text the adapter combo box shows.
+		/// same AdapterID. ToString is the text the adapter combo box shows.
 		/// </summary>
 		private class AdapterInfo
 		{
-			public string MacID { get; set; }
+			public string AdapterID { get; set; }
 			public string Name { get; set; }
 			public IPAddress IPAddress { get; set; }
 
@@ -76,7 +76,7 @@ namespace DorsaRen
 					{
 						if (ip.Address.AddressFamily == AddressFamily.InterNetwork)
 						{
-							AdapterInfo adapter = new AdapterInfo() { MacID = ni.Id, Name = ni.Name, IPAddress = ip.Address };
+							AdapterInfo adapter = new AdapterInfo() { AdapterID = ni.Id, Name = ni.Name, IPAddress = ip.Address };
 							cbAdapter.Items.Add(adapter);
 							// Matched by interface Id. If the saved adapter is absent,
 							// selectedAdapter stays null and the combo box has no selection.
@@ -260,7 +260,7 @@ namespace DorsaRen
 			AdapterInfo ai = cbAdapter.SelectedItem as AdapterInfo;
 			if (ai != null)
 			{
-				adapter = ai.MacID;
+				adapter = ai.AdapterID;
 			}
 
 			// The broadcaster is reopened only when enabled and it was disabled, or the port or

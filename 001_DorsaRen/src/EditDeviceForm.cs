@@ -60,9 +60,9 @@ namespace DorsaRen
                 // selection-changed handler acts only for AbsoluteWSG31, so the default port and
                 // protocol set here stay as they are.
                 cbDevType.SelectedIndex = 2;
-                cbCyranoVer.SelectedIndex = 0;
+                cbCyranoVer.SelectedIndex = (int)CyranoVersion.Cyrano10;
                 txtLiveStrip.Enabled = false;
-                txtPort.Text = 50100.ToString();                
+                txtPort.Text = CyranoConnection.kCyranoPort.ToString();                
                 chkSmartNext.Checked = true;
             }
 
@@ -94,12 +94,12 @@ namespace DorsaRen
                 // Only started and unfinished events are listed. The device's current event is
                 // kept even when it is not today's, so an existing assignment still shows while
                 // chkAllDays is off.
-                IEnumerable<Event> sorted = m_allEvents.Where(e => !e.IsFinished &&
+                IEnumerable<Event> listedEvents = m_allEvents.Where(e => !e.IsFinished &&
                                                                    e.IsStarted &&
                                                                    (chkAllDays.Checked ||
                                                                     e.IsToday ||
                                                                     e.ID == m_device.EventID));
-                cbEvents.Items.AddRange(sorted.OrderBy(e => e.RatingLevel).ThenBy(e => e.Wheelchair).ThenBy(e => e.EventType).ThenBy(e => e.AgeLimit).ThenBy(e => e.GenderMix).ThenBy(e => e.Weapon).ToArray());
+                cbEvents.Items.AddRange(listedEvents.OrderBy(e => e.RatingLevel).ThenBy(e => e.Wheelchair).ThenBy(e => e.EventType).ThenBy(e => e.AgeLimit).ThenBy(e => e.GenderMix).ThenBy(e => e.Weapon).ToArray());
 
                 // SingleOrDefault throws if two events share an ID.
                 Event curItem = m_allEvents.SingleOrDefault(e => e.ID == m_device.EventID);
@@ -198,7 +198,7 @@ namespace DorsaRen
                 }
                 // Port and protocol are set even when the strip name matched nothing above.
                 txtPort.Text = "50101";
-                cbCyranoVer.SelectedIndex = 1;
+                cbCyranoVer.SelectedIndex = (int)CyranoVersion.Cyrano11;
             }
         }
 
@@ -248,19 +248,19 @@ namespace DorsaRen
 	        {
 		        // An elimination bout shows as "[table size / bout number] top vs bottom", for
 		        // example "[64 / 3] A vs B".
-		        string newItem = $"[{de.TableSize} / {de.BoutNum}] {de.TopCompetitor.Name} vs {de.BottomCompetitor.Name}";
+		        string text = $"[{de.TableSize} / {de.BoutNum}] {de.TopCompetitor.Name} vs {de.BottomCompetitor.Name}";
 		        if (!string.IsNullOrWhiteSpace(de.Strip))
 		        {
 			        if (!string.IsNullOrWhiteSpace(de.StartTime))
 			        {
-				        newItem += " " + string.Format(Strings.EditDeviceForm_StripNumAtTime, de.Strip, de.StartTime);
+				        text += " " + string.Format(Strings.EditDeviceForm_StripNumAtTime, de.Strip, de.StartTime);
 			        }
 			        else
 			        {
-				        newItem += " " + string.Format(Strings.EditDeviceForm_StripNum, de.Strip);
+				        text += " " + string.Format(Strings.EditDeviceForm_StripNum, de.Strip);
 			        }
 		        }
-		        e.Value = newItem;
+		        e.Value = text;
 	        }
 
 	        PoolBout pb = e.ListItem as PoolBout;
@@ -333,14 +333,14 @@ namespace DorsaRen
                     foreach (var pool in pools)
                     {
                         IEnumerable<PoolBout> bouts =  ServiceClient.GetPoolBouts(pool.ID);
-                        foreach (var pl in bouts)
+                        foreach (var poolBout in bouts)
                         {
-                            if (pl.IsCompleted)
+                            if (poolBout.IsCompleted)
                                 continue;
-                            cbBoutGroup.Items.Add(pl);
-                            if (pl.BoutID == m_device.CurBout.ID)
+                            cbBoutGroup.Items.Add(poolBout);
+                            if (poolBout.BoutID == m_device.CurBout.ID)
                             {
-                                assigned = pl;
+                                assigned = poolBout;
                             }
                         }
                     } 

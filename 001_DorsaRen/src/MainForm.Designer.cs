@@ -46,7 +46,7 @@ namespace DorsaRen
             this.mnuLiveScoresHideAll = new System.Windows.Forms.ToolStripMenuItem();
             this.mnuLiveScoresTileAll = new System.Windows.Forms.ToolStripMenuItem();
             this.mnuLiveScoresShowOnTaskbar = new System.Windows.Forms.ToolStripMenuItem();
-            this.toolStripMenuItem2 = new System.Windows.Forms.ToolStripSeparator();
+            this.mnuViewSeparator = new System.Windows.Forms.ToolStripSeparator();
             this.mnuViewInsertReserve = new System.Windows.Forms.ToolStripMenuItem();
             this.mnuViewLog = new System.Windows.Forms.ToolStripMenuItem();
             this.mnuOptions = new System.Windows.Forms.ToolStripMenuItem();
@@ -157,7 +157,7 @@ namespace DorsaRen
             // 
             this.mnuView.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.mnuViewLive,
-            this.toolStripMenuItem2,
+            this.mnuViewSeparator,
             this.mnuViewInsertReserve,
             this.mnuViewLog});
             this.mnuView.Name = "mnuView";
@@ -200,10 +200,10 @@ namespace DorsaRen
             resources.ApplyResources(this.mnuLiveScoresShowOnTaskbar, "mnuLiveScoresShowOnTaskbar");
             this.mnuLiveScoresShowOnTaskbar.Click += new System.EventHandler(this.mnuLiveScoresShowOnTaskbar_Click);
             // 
-            // toolStripMenuItem2
+            // mnuViewSeparator
             // 
-            this.toolStripMenuItem2.Name = "toolStripMenuItem2";
-            resources.ApplyResources(this.toolStripMenuItem2, "toolStripMenuItem2");
+            this.mnuViewSeparator.Name = "mnuViewSeparator";
+            resources.ApplyResources(this.mnuViewSeparator, "mnuViewSeparator");
             // 
             // mnuViewInsertReserve
             // 
@@ -422,7 +422,7 @@ namespace DorsaRen
         private System.Windows.Forms.ToolStripMenuItem mnuViewLog;
         private System.Windows.Forms.ToolStripMenuItem mnuOptions;
         private System.Windows.Forms.ToolStripMenuItem mnuOptionsBroadcast;
-        private System.Windows.Forms.ToolStripSeparator toolStripMenuItem2;
+        private System.Windows.Forms.ToolStripSeparator mnuViewSeparator;
         private System.Windows.Forms.DataGridView gridDevices;
         private System.Windows.Forms.Button butClearErrors;
         private System.Windows.Forms.Button butDown;

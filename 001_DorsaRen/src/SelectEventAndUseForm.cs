@@ -35,9 +35,9 @@ namespace DorsaRen
             cbEvents.Items.Add( "" );
             // Only events that have started and not finished; limited to today unless all days is
             // checked.
-            var starteds = m_allEvents.Where( e => !e.IsFinished && e.IsStarted && ( chkAllDays.Checked || e.IsToday ) );
+            var listedEvents = m_allEvents.Where( e => !e.IsFinished && e.IsStarted && ( chkAllDays.Checked || e.IsToday ) );
             cbEvents.Items.AddRange(
-                starteds.OrderBy( e => e.RatingLevel )
+                listedEvents.OrderBy( e => e.RatingLevel )
                     .ThenBy( e => e.Wheelchair )
                     .ThenBy( e => e.EventType )
                     .ThenBy( e => e.AgeLimit )
@@ -60,10 +60,10 @@ namespace DorsaRen
         private void cbEvents_Format( object sender, ListControlConvertEventArgs e )
         {
             // The blank string item is not an Event, so it keeps default formatting.
-            Event fevent = e.ListItem as Event;
-            if ( fevent != null )
+            Event theEvent = e.ListItem as Event;
+            if ( theEvent != null )
             {
-                e.Value = EventNameBuilder.BuildEventName( fevent );
+                e.Value = EventNameBuilder.BuildEventName( theEvent );
             }
         }
 
@@ -74,11 +74,11 @@ namespace DorsaRen
             m_pools = null;
             m_bElimBouts = false;
 
-            Event fevent = cbEvents.SelectedItem as Event;
-            if ( fevent == null ) return;
+            Event theEvent = cbEvents.SelectedItem as Event;
+            if ( theEvent == null ) return;
             
             Cursor.Current = Cursors.WaitCursor;
-            m_pools = ServiceClient.GetCurrentRoundPools( fevent.ID );
+            m_pools = ServiceClient.GetCurrentRoundPools( theEvent.ID );
             Cursor.Current = Cursors.Default;
             // Pools returned means the current round is a pool round; null is taken as an
             // elimination round.
@@ -86,7 +86,7 @@ namespace DorsaRen
             {
                 // A team event in a pool round ends with neither pools nor elimination bouts; only
                 // the label explains why.
-                if ( fevent.EventType == "Team" )
+                if ( theEvent.EventType == "Team" )
                 {
                     lblUse.Text = Strings.SelectEventAndUseForm_Pools_not_supported_in_team_events;
                     m_pools = null;
