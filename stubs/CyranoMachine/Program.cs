@@ -43,8 +43,8 @@ static class Program
             Console.Error.WriteLine("port {0} is the manager's: give the machine another one", port);
             return 2;
         }
-        string[] hp = mgr.Split(':');
-        s_mgr = new IPEndPoint(IPAddress.Parse(hp[0]), hp.Length > 1 ? int.Parse(hp[1]) : CyranoConnection.kCyranoPort);
+        string[] hostPort = mgr.Split(':');
+        s_mgr = new IPEndPoint(IPAddress.Parse(hostPort[0]), hostPort.Length > 1 ? int.Parse(hostPort[1]) : CyranoConnection.kCyranoPort);
 
         // the library logs unreadable messages through log4net: show its warnings
         log4net.Config.BasicConfigurator.Configure(new log4net.Appender.ConsoleAppender

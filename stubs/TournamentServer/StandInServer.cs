@@ -198,7 +198,7 @@ namespace TournamentServer
         object Live(string method, string path, string body, string token)
         {
             bool strips = path.EndsWith("strips");
-            if (method == "GET") return strips ? (object)m_liveStrips : m_liveScores;
+            if (method == "GET") return strips ? m_liveStrips : m_liveScores;
             if (method != "POST") throw NotFound("route");
             if ((token ?? "") != m_token) throw new HttpError(403, "missing or invalid X-OrgToken");
             var j = JObject.Parse(body);

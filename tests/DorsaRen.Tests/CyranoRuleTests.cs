@@ -9,7 +9,7 @@ using Xunit;
 namespace DorsaRen.Tests
 {
     /// <summary>
-    /// The rules the Cyrano jobs rest on: bout order edges, the checks at END, ID translation and
+    /// The rules the Cyrano exchanges rest on: bout order edges, the checks at END, ID translation and
     /// the team score carried from encounter to encounter
     /// </summary>
     public class CyranoRuleTests

@@ -15,7 +15,7 @@ using Xunit;
 namespace DorsaRen.Tests
 {
     /// <summary>
-    /// The windows the program opens, and the jobs done through its dialogs (run under xvfb-run).
+    /// The windows the program opens, and the work done through its dialogs (run under xvfb-run).
     /// Handlers are called as a click calls them; the dialogs they open modally are answered by a
     /// timer on the same thread.
     /// </summary>
@@ -119,7 +119,7 @@ namespace DorsaRen.Tests
                 cbEvents.SelectedItem = cbEvents.Items.Cast<object>().Single(e => e.GetType().GetProperty("ID")?.GetValue(e) is long id && id == 201);
                 ((ComboBox)Field(dlg, "cbDevType")).SelectedItem = DeviceType.InspirationPoint;
                 // strip, live strip (null: unticked), address, port, Mask path: the message each gets
-                List<string> Ok(string strip, string live, string address, string port, string maskPath)
+                List<string> FillAndPressOk(string strip, string live, string address, string port, string maskPath)
                 {
                     ((TextBox)Field(dlg, "txtStrip")).Text = strip;
                     ((CheckBox)Field(dlg, "chkLiveScores")).Checked = live != null;
@@ -131,22 +131,22 @@ namespace DorsaRen.Tests
                 }
                 string Refused(string text) => Strings.NewDeviceForm_Error + ": " + text;
 
-                Assert.Equal(new[] { Refused(Strings.NewDeviceForm_Please_enter_a_strip_number_of_16_characters_or_less_) }, Ok(" ", null, "127.0.0.5", "50100", dir));
-                Assert.Equal(new[] { Refused(Strings.EditDeviceForm_NoCommas) }, Ok("1,2", null, "127.0.0.5", "50100", dir));
-                Assert.Equal(new[] { Refused(Strings.EditDeviceForm_NeedLiveStripNum) }, Ok("1", "", "127.0.0.5", "50100", dir));
-                Assert.Equal(new[] { Refused(Strings.NewDeviceForm_Strip_numbers_must_be_16_characters_or_less_) }, Ok(new string('1', 17), null, "127.0.0.5", "50100", dir));
-                Assert.Equal(new[] { Refused(Strings.NewDeviceForm_A_device_already_exists_with_the_specified_strip_number_) }, Ok("9", null, "127.0.0.5", "50100", dir));
-                Assert.Equal(new[] { Refused(Strings.NewDeviceForm_Please_enter_a_valid_IP_address_in_the_form_of_xxx_xxx_xxx_xxx) }, Ok("1", null, "127.0.0.x", "50100", dir));
-                Assert.Equal(new[] { Refused(Strings.EditDeviceForm_A_device_already_exists_with_the_specified_IP_Address_) }, Ok("1", null, "127.0.0.9", "50100", dir));
-                Assert.Equal(new[] { Refused(Strings.NewDeviceForm_Please_enter_a_valid_port_number_between_0_and_65535) }, Ok("1", null, "127.0.0.5", "70000", dir));
-                Assert.Equal(new[] { Refused(Strings.EditDeviceForm_Please_enter_the_path_to_the_Mask_directory_on_the_strip_PC_) }, Ok("1", null, "127.0.0.5", "50100", " "));
-                Assert.Equal(new[] { Refused(Strings.EditDeviceForm_Unable_to_access_the_MASK_path_) }, Ok("1", null, "127.0.0.5", "50100", dir));
+                Assert.Equal(new[] { Refused(Strings.NewDeviceForm_Please_enter_a_strip_number_of_16_characters_or_less_) }, FillAndPressOk(" ", null, "127.0.0.5", "50100", dir));
+                Assert.Equal(new[] { Refused(Strings.EditDeviceForm_NoCommas) }, FillAndPressOk("1,2", null, "127.0.0.5", "50100", dir));
+                Assert.Equal(new[] { Refused(Strings.EditDeviceForm_NeedLiveStripNum) }, FillAndPressOk("1", "", "127.0.0.5", "50100", dir));
+                Assert.Equal(new[] { Refused(Strings.NewDeviceForm_Strip_numbers_must_be_16_characters_or_less_) }, FillAndPressOk(new string('1', 17), null, "127.0.0.5", "50100", dir));
+                Assert.Equal(new[] { Refused(Strings.NewDeviceForm_A_device_already_exists_with_the_specified_strip_number_) }, FillAndPressOk("9", null, "127.0.0.5", "50100", dir));
+                Assert.Equal(new[] { Refused(Strings.NewDeviceForm_Please_enter_a_valid_IP_address_in_the_form_of_xxx_xxx_xxx_xxx) }, FillAndPressOk("1", null, "127.0.0.x", "50100", dir));
+                Assert.Equal(new[] { Refused(Strings.EditDeviceForm_A_device_already_exists_with_the_specified_IP_Address_) }, FillAndPressOk("1", null, "127.0.0.9", "50100", dir));
+                Assert.Equal(new[] { Refused(Strings.NewDeviceForm_Please_enter_a_valid_port_number_between_0_and_65535) }, FillAndPressOk("1", null, "127.0.0.5", "70000", dir));
+                Assert.Equal(new[] { Refused(Strings.EditDeviceForm_Please_enter_the_path_to_the_Mask_directory_on_the_strip_PC_) }, FillAndPressOk("1", null, "127.0.0.5", "50100", " "));
+                Assert.Equal(new[] { Refused(Strings.EditDeviceForm_Unable_to_access_the_MASK_path_) }, FillAndPressOk("1", null, "127.0.0.5", "50100", dir));
                 Assert.Equal(DialogResult.None, dlg.DialogResult);
                 Assert.Single(state.Devices);
 
                 Directory.CreateDirectory(dir);
                 File.WriteAllText(Path.Combine(dir, "aparat.ini"), "[Stan]\nFightStatus=Ready\n");
-                Assert.Empty(Ok("1", null, "127.0.0.5", "50100", dir));
+                Assert.Empty(FillAndPressOk("1", null, "127.0.0.5", "50100", dir));
                 Assert.Equal(DialogResult.OK, dlg.DialogResult);
             }
             ScoringDevice dev = state.Devices.Single(d => d.StripNumber == "1");

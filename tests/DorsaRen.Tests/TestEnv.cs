@@ -89,7 +89,7 @@ namespace DorsaRen.Tests
         }
 
         /// <summary>
-        /// Writes a Mask file over in place, as the README has it done: padded to one length and not
+        /// Writes a Mask file over in place, as the README describes: padded to one length and not
         /// truncated first, since the watcher drops a write that comes right after a truncation
         /// </summary>
         public static void WriteInPlace(string file, string text)

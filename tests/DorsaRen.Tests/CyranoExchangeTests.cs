@@ -135,17 +135,17 @@ namespace DorsaRen.Tests
 
         public static JToken Body(string methodAndRoute)
         {
-            JToken put = Assert.Single(TestEnv.Received(methodAndRoute));
-            Assert.Equal(200, (int)put["Status"]);
-            return put["Body"];
+            JToken received = Assert.Single(TestEnv.Received(methodAndRoute));
+            Assert.Equal(200, (int)received["Status"]);
+            return received["Body"];
         }
     }
 
     /// <summary>
-    /// The Cyrano jobs, each through DeviceList and CyranoConnection over UDP on loopback, with the
+    /// The Cyrano exchanges, each through DeviceList and CyranoConnection over UDP on loopback, with the
     /// stand-in server behind ServiceClient
     /// </summary>
-    public class CyranoJobTests
+    public class CyranoExchangeTests
     {
         private const string kTournGuid = "6f1c2d3e-4b5a-4c7d-8e9f-0a1b2c3d4e5f";
         private static readonly CyranoCommand ACK = CyranoCommand.Acknowledge, NAK = CyranoCommand.NotAcknowledge;
@@ -343,7 +343,7 @@ namespace DorsaRen.Tests
         }
 
         [Fact]
-        public void EndThatCannotBeTakenIsNakedWithTheRowsError()
+        public void TiedEndWithoutPriorityIsRefusedWithTheNoPriorityError()
         {
             AppState state = TestEnv.Reset();
             TestEnv.NewServer();
