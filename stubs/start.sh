@@ -12,5 +12,5 @@ else
 fi
 (cd stubs/TournamentServer/bin/Debug/net48 && exec mono TournamentServer.exe --port 80 --token ABC123) &
 server=$!
-PATH="$PWD/stubs/bin:$PATH" xvfb-run -a -s "-screen 0 1600x1000x24" mono 001_DorsaRen/bin/Debug/net48/DorsaRen.exe
+PATH="$PWD/stubs/bin:$PATH" xvfb-run -a -s "-screen 0 1600x1000x24" mono DorsaRen/bin/Debug/net48/DorsaRen.exe
 kill $server
